@@ -1,5 +1,4 @@
 using UnityEngine;
-using BELRARO.BI;
 using DG.Tweening;
 using UnityEngine.UI;
 

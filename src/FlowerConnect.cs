@@ -2,7 +2,6 @@ using DG.Tweening;
 using GameDevWare.Serialization;
 using GameDevWare.Serialization.MsgPack;
 using ICSharpCode.SharpZipLib.Zip;
-using RuleElementConfig;
 using System;
 using System.Collections.Generic;
 using System.IO;

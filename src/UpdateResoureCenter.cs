@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using cn.sharesdk.unity3d;
 using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine.UI;
 using DG.Tweening;
