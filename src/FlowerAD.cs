@@ -257,8 +257,7 @@ public static class FlowerAD
 
     public static void waitOnShowVideAD(GameDataInfo info)
     {
-        // Throws if transform is unset or has no MonoBehaviour; it must be assigned before any GDT
-        // video ad.
+        // transform is ADControllerGDT's, set in its Awake.
         transform.GetComponent<MonoBehaviour>().StartCoroutine(OnShowVideADGDT(info));
     }
 

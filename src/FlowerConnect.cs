@@ -250,6 +250,7 @@ public static class FlowerConnect{
 
     private static void InitAB(GameDataInfo gameDataInfo) {
         Main.redBagAlert = gameDataInfo.red_bag_alert;
+        Main.quickButtonType = gameDataInfo.quick_level_button;
         Main.shine_lack_alert = gameDataInfo.shine_lack_alert;
         Main.fullRedEnvelopeType = gameDataInfo.flower_full_lv_ab;
         Main.freeQuickenType = gameDataInfo.free_speed_ab;

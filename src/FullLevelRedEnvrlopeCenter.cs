@@ -107,6 +107,10 @@ public class FullLevelRedEnvrlopeCenter : MonoBehaviour
     }
     public void OnShowAD(GameDataInfo info)
     {
+        if (info.ad_valid == 1)
+        {
+            SendGetFlowerCashPack();
+        }
     }
     public void SendGetFlowerCashPack()
     {
@@ -127,6 +131,8 @@ public class FullLevelRedEnvrlopeCenter : MonoBehaviour
         // The countdown is restarted only after the server reply, so a failed claim does not start
         // a new round.
         fullCashTimer.ReCountdown();
+        OfflineRedPacetPopup.Instance.flowerID.Remove(fullCashTimer.index);
+        OfflineRedPacetPopup.Instance.flowerTimer.Remove(fullCashTimer);
         isCanUpdate = true;
 
         showButton = true;

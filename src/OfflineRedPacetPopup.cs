@@ -4,7 +4,7 @@ using UnityEngine;
 public class OfflineRedPacetPopup : Popup
 {
     public static OfflineRedPacetPopup Instance;
-    public List<int> flowerID;
+    public List<int> flowerID = new List<int>();
     public UnityEngine.UI.Text lables;
     
     public List<FullCashTimer> flowerTimer = new List<FullCashTimer>();
@@ -62,6 +62,8 @@ public class OfflineRedPacetPopup : Popup
         foreach (FullCashTimer cashTimer in flowerTimer) {
             cashTimer.ReCountdown();
         }
+        flowerID.Clear();
+        flowerTimer.Clear();
         CashPackPopup.Instance.Show(transform);
         List.Instance.CheckAll();
     }

@@ -141,7 +141,7 @@ public class PlantListSection : ListSection
 		{
 			FlowerStatEvent.LogStatEvent("index", "quickup", "200", ODI.StrToObj("id:" + button.GetPlantData().index + ",level:" + button.GetPlantData().level + ",order:" + (button.GetPlantData().plantNumber + 1) + ",sun:" + button.GetUplevePrice()), null);
 			button.QuickUplevePlant();
-			result = QuickUpgradeState.CanUpgrade;
+			result = QuickUpgradeState.Success;
 		}
 		return result;
 	}

@@ -1,13 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// ShowToast has an empty body, so calling it shows nothing on either platform.
+/// ShowToast shows a short toast through the platform's own: WechatHelper on iOS, SystemTool on
+/// Android.
 /// </summary>
 public class ToastHelper
 {
     public static ToastHelper _Instance;
     public static void ShowToast(string msg)
     {
+#if UNITY_IOS
+        WechatHelper.calliOSShowToast(msg, 0);
+#else
+        SystemTool.callAndShowToast(msg, 0);
+#endif
     }
 
  

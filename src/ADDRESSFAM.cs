@@ -1,0 +1,4 @@
+public enum ADDRESSFAM {
+    IPv4,
+    IPv6
+}

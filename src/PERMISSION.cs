@@ -1,0 +1,8 @@
+/// <summary>
+/// Keys of the permission result dictionary, by their names.
+/// </summary>
+public enum PERMISSION {
+    IMEI,
+    GPS,
+    STRORAGE
+}

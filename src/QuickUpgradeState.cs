@@ -1,0 +1,8 @@
+/// <summary>
+/// Outcome of PlantListSection.QuickLevelUp.
+/// </summary>
+public enum QuickUpgradeState {
+    NoUpgrade,
+    CanUpgradeNoMoney,
+    Success
+}
