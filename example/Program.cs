@@ -16,6 +16,7 @@ public static class Program {
             if (args[i] == "--server") Console.Write(host.Execute("server " + string.Join(" ", args[i + 1].Split('=', 2))));
         host.Start();
         Console.WriteLine("game started, data in " + host.DataFolder + "; type `help` for the commands");
+        Console.Write("> ");
 
         // Lines are read on their own thread so that the frames go on while nobody types.
         var lines = new BlockingCollection<string>();
@@ -26,7 +27,7 @@ public static class Program {
         }) { IsBackground = true }.Start();
 
         while (!host.QuitRequested && !Engine.QuitRequested && !lines.IsCompleted) {
-            if (lines.TryTake(out string line, 10)) Console.Write(host.Execute(line));
+            if (lines.TryTake(out string line, 10)) Console.Write(host.Execute(line) + "> ");
             else Engine.Step();
         }
         host.Stop();
