@@ -38,6 +38,7 @@ public class GameHost {
         ["deviceid"] = "android-device-01",
         ["rom"] = "EMUI_10.1",
         ["uuid"] = "device-uuid-0001",
+        ["adclick"] = "0",
     };
 
     readonly StringBuilder output = new StringBuilder();
@@ -80,6 +81,7 @@ public class GameHost {
         AndroidDevice.Register("com.wxapi.WxLogin", WxLogin);
         AndroidDevice.Register("com.unity3d.player.UnityPlayer", (m, a) => m == "currentActivity" ? new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity") : null);
         AndroidDevice.Register("com.qq.e.union.demo.UnionAdViewManager", AdViewManager);
+        Tencent.GDT.GDTSDK.PlayerClicks = () => Device["adclick"] == "1";
     }
 
     object OAIDTool(string method, object[] args) {
@@ -176,7 +178,8 @@ public class GameHost {
 
     /// <summary>
     /// What a button's onClick, a toggle, an input field or a touch calls: the method by name on
-    /// the object's components, with the argument as the type it takes. No method taps the object.
+    /// the object's components, with the argument as the type it takes; what a method gives back
+    /// prints. No method taps the object.
     /// </summary>
     void Send(string objectName, string rest) {
         GameObject go = Scene.Find(objectName);
@@ -194,14 +197,20 @@ public class GameHost {
             arg = field.GetComponent<InputField>() ?? field.AddComponent<InputField>();
             ((InputField)arg).text = parts[1];
         }
+        if (arg == null && m.ReturnType != typeof(void) && m.GetParameters().Length == 0) {
+            // What the method gives back to the script that calls it.
+            Print(parts[0] + ": " + (m.Invoke(go.GetComponent(m.DeclaringType), null) ?? "null"));
+            return;
+        }
         go.SendMessage(parts[0], arg);
     }
 
     static void Tap(GameObject go) {
         Toggle toggle = go.GetComponent<Toggle>();
-        if (toggle != null) { toggle.isOn = true; return; }
+        // A touch on what is not clickable does nothing.
+        if (toggle != null) { if (toggle.interactable) toggle.isOn = true; return; }
         Button button = go.GetComponent<Button>();
-        if (button != null) button.onClick.Invoke();
+        if (button != null && button.interactable) button.onClick.Invoke();
     }
 
     /// <summary>The player leaves: the app goes to the background (its scripts save), then closes.</summary>
@@ -238,7 +247,8 @@ public class GameHost {
         }
         else if (name == "permissions") AndroidDevice.PlayerGrants = Permissions(value);
         else if (name == "granted") AndroidDevice.GrantedPermissions = Permissions(value);
-        else if (Device.ContainsKey(name)) Device[name] = value == "yes" || value == "true" ? "1" : value == "no" || value == "false" ? "0" : value;
+        // `""` is an empty answer (a phone that gives no IMEI).
+        else if (Device.ContainsKey(name)) Device[name] = value == "yes" || value == "true" ? "1" : value == "no" || value == "false" ? "0" : value == "\"\"" ? "" : value;
         else { Print("device settings: screen, permissions, granted, " + string.Join(", ", Device.Keys)); return; }
         Print("device " + name + " = " + value);
     }
@@ -270,15 +280,28 @@ public class GameHost {
             .Where(c => c.GetType().GetField("popup")?.GetValue(c) is CanvasGroup view && view != null && view.gameObject.activeInHierarchy)
             .Select(c => c.name);
         Print("popups: " + string.Join(", ", popups));
+        if (TTAd.Ad.OnScreen.Count > 0) Print("ads on screen: " + string.Join(", ", TTAd.Ad.OnScreen.Select(a => a.CodeId)));
         if (NoviceGuidePopup.Instance != null) {
             var hands = NoviceGuidePopup.Instance.clickEffct.Where(h => h != null && h.activeInHierarchy).Select(h => h.name);
             Print("guide: step " + PlayerPrefs.GetInt("noviceGuideProgress", -1) + (NoviceGuidePopup.Instance.isNovice ? "" : " (not novice)") + ", hands: " + string.Join(", ", hands));
         }
+        // How much of the world the camera shows (CameraFix widens it on a narrow screen).
+        Print("camera: size " + Camera.main.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture) + ", top bar at " + TopBar.Instance.bar.anchoredPosition.y.ToString(CultureInfo.InvariantCulture));
         Print("flowers: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Place>().Where(p => p.HavePlant())
             .Select(p => p.name + " " + GamePlay.Instance.plantInfos[p.data.index].name + " Lv." + p.data.level)));
+        // Their looks: the sprite shown, the one it cross-fades from, dimmed while picked up; and the badges shown.
+        Print("looks: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Place>().Where(p => p.HavePlant()).Select(p => p.name + " " + p.skin.foreground.sprite.name
+            + (p.skin.foreground_animated.sprite != null && p.skin.foreground_animated.color.a > 0 ? " from " + p.skin.foreground_animated.sprite.name : "")
+            + (p.skin.planter.color == Color.white ? "" : " dimmed"))));
+        Print("badges: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == "badge").Select(g => Scene.Path(g))));
         foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
             if (t.text != "") Print("  " + Scene.Path(t.gameObject) + ": " + t.text.Replace("\n", "\\n"));
         foreach (TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
             if (t.text != "") Print("  " + Scene.Path(t.gameObject) + ": " + t.text.Replace("\n", "\\n"));
+        // The buttons and toggles shown in the open popups, which have no text of their own.
+        string[] open = popups.ToArray();
+        foreach (Selectable s in UnityEngine.Object.FindObjectsOfType<Selectable>())
+            if (open.Any(p => Scene.Path(s.gameObject).StartsWith(p + "/")))
+                Print("  " + Scene.Path(s.gameObject) + (s is Toggle t ? (t.isOn ? " [toggle on]" : " [toggle]") : " [button]") + (s.interactable ? "" : " not clickable"));
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the phone that runs the game: `dotnet run --project example -- --data <folder>
-// [--server <setting>=<value> ...]`, then typed commands, one a line (see GameHost.Execute).
+// [--server <setting>=<value> ...] [--device <setting>=<value> ...]`, then typed commands, one a
+// line (see GameHost.Execute).
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -14,6 +15,9 @@ public static class Program {
         // Server settings given on the command line hold from the first request.
         for (int i = 0; i + 1 < args.Length; i += 2)
             if (args[i] == "--server") Console.Write(host.Execute("server " + string.Join(" ", args[i + 1].Split('=', 2))));
+        // So do device settings: the phone is what it is before the game starts (screen, ids).
+        for (int i = 0; i + 1 < args.Length; i += 2)
+            if (args[i] == "--device") Console.Write(host.Execute("device " + string.Join(" ", args[i + 1].Split('=', 2))));
         host.Start();
         Console.WriteLine("game started, data in " + host.DataFolder + "; type `help` for the commands");
         Console.Write("> ");

@@ -75,7 +75,7 @@ public class Scene {
         Add<FreeGoldSpeedPopup>();
         Add<LoadingPopup>();
         Add<AuthorizePopupIndex>();
-        Add<AuthorizePopup>();
+        AuthorizePopup authorize = Add<AuthorizePopup>();
         Add<PrivacyPopup>();
         Add<ServicetPopup>();
         Add<UpdatePopup>();
@@ -122,6 +122,7 @@ public class Scene {
         shop.badge = Child(shopButton, "badge");
         shop.badge.AddComponent<NoviceSetTip>();
         shop.plantButton_prefab = Prefab<PlantButton>("PlantButton").gameObject;
+        shop.scrollRect.onValueChanged.AddListener(v => shop.DidScroll());
         shopButton.GetComponent<Button>().onClick.AddListener(list.ShowPlants);
         list.plusText = Prefab<PlusText>("PlusText");
         guide.plants = shop.gameObject;
@@ -157,6 +158,9 @@ public class Scene {
             looks = Enumerable.Range(1, 5).Select(l => Resources.Load<Sprite>("plants/" + k + "_" + l)).ToArray(),
         }).ToArray();
         topBar.debugLog.gameObject.SetActive(false);
+        // The consent popup's buttons: the request (a tap authorizes) and the granted one.
+        authorize.authorizeButton.AddComponent<Button>().onClick.AddListener(authorize.AuthorizeButton);
+        authorize.authorizeButtonOK.AddComponent<Button>();
         Child(quick.needUpSunshine.gameObject, "sunshineIcon").AddComponent<Image>();
         foreach (string n in new[] { "video", "videoTime", "free" }) Child(gold.collectx2, n).SetActive(n != "free");
         foreach (RectTransform r in withdraw.messageScrollingInfo) r.gameObject.AddComponent<Text>();
@@ -167,6 +171,8 @@ public class Scene {
             t.onValueChanged.AddListener(on => { if (on && amount) withdraw.SelectCashAmount(); else if (on) withdraw.SelectCashAccountType(); });
         }
         foreach (Image i in withdraw.smallMoneyImage) i.gameObject.SetActive(false);
+        // The blocked button's reason is its label.
+        withdraw.noMoneyText.transform.SetParent(withdraw.noMoneyButton.transform, false);
         foreach (GameObject g in guide.clickEffct.Concat(guide.occlusionUI).Concat(guide.lightUI)) g.SetActive(false);
         foreach (RectTransform r in guide.cashIconSrcRect) r.gameObject.SetActive(false);
         list.cashPackSrcRect.gameObject.SetActive(false);
@@ -224,7 +230,7 @@ public class Scene {
         for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                 if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !typeof(MonoBehaviour).IsAssignableFrom(f.FieldType)
-                    || (UnityEngine.Object)f.GetValue(c) != null) continue;
+                    || f.FieldType.Assembly != typeof(Main).Assembly || (UnityEngine.Object)f.GetValue(c) != null) continue;
                 if (parts.Contains(f.FieldType)) {
                     MonoBehaviour part = (MonoBehaviour)Child(c.gameObject, f.Name).AddComponent(f.FieldType);
                     f.SetValue(c, part);

@@ -23,6 +23,8 @@ public class ADControllerGDT : MonoBehaviour
 
     public void loadAndShowOpenVoid(GameDataInfo info, Action<GameDataInfo> backFun, Action<GameDataInfo> eventBackFun)
     {
+        // The start ad comes before any video, so the SDK is started for it here.
+        InidSDK();
         new ADMobGDT(info).loadAndShowOpenVoid(backFun, eventBackFun);
     }
 

@@ -514,12 +514,74 @@ public class ADMobGDT : MonoBehaviour
     long startTime = 0;
 
     #region 开屏广告
+    private SplashAd splashAd;
     public void loadAndShowOpenVoid(Action<GameDataInfo> _backFun, Action<GameDataInfo> _eventBackFun = null)
     {
         this.adType = 4;
         this.autoShow = true;
         this.backFunInfo = _backFun;
         this.eventBackInfo = _eventBackFun;
+        splashAd = new SplashAd(this.adID);
+        splashAd.SetListener(new SplashAdListener(this));
+        splashAd.LoadAd();
+    }
+
+    class SplashAdListener : IAdListener
+    {
+        private ADMobGDT example;
+        int playOver = 0;
+        public SplashAdListener(ADMobGDT example)
+        {
+            this.example = example;
+            this.example.adParam.state = ADEventType.ad_request;
+            example.OnEvent();
+            this.example.startTime = SystemTool.getNowTimes();
+        }
+
+        public void OnAdLoaded()
+        {
+            // 开屏广告盖在游戏上播放
+            AndroidDemoUtils.ShowView(example.splashAd.GetAdView());
+            example.splashAd.ShowAd();
+        }
+
+        public void OnError(AdError error)
+        {
+            Debug.Log(string.Format("OnSplashError: {0}", error.GetErrorMsg()));
+            example.adParam.state = ADEventType.ad_get_error;
+            example.adParam.msg = error.GetErrorMsg();
+            example.OnEvent();
+            example.onAdBack(0, 0, SystemTool.getNowTimes() - example.startTime);
+        }
+
+        public void OnAdShown()
+        {
+        }
+
+        public void OnAdExposured()
+        {
+            example.adParam.state = ADEventType.ad_expose;
+            example.OnEvent();
+        }
+
+        public void OnAdClicked()
+        {
+            example.adParam.state = ADEventType.ad_download;
+            example.OnEvent();
+        }
+
+        public void OnVideoCompleted()
+        {
+            playOver = 1;
+        }
+
+        public void OnAdClosed()
+        {
+            AndroidDemoUtils.RemoveAdView(example.splashAd.GetAdView());
+            example.adParam.state = ADEventType.ad_close;
+            example.OnEvent();
+            example.onAdBack(1, playOver, SystemTool.getNowTimes() - example.startTime);
+        }
     }
     #endregion 开屏广告结束
 

@@ -101,6 +101,7 @@ public class CommParamInfo
 
         this.vs = "1"; 
         this.perform = DeviceInfo.GetPackageName();
+        ReplaceToPlus();
 
         Debug.Log("Unity+oaid"+this.oaid.ToString()+"/"+this.uuid.ToString()+"/"+this.imei.ToString());
     }

@@ -13,6 +13,7 @@ public class DeviceInfo : MonoBehaviour
     private void Start()
     {
         Debug.Log("000000000");
+        Debug.Log(GetAllInfoString());
     }
 
     public static string GetIP()

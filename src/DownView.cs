@@ -70,7 +70,7 @@ public class DownView : MonoBehaviour
             md5Path = Main.update_source_conf.newFileSign;
             md5PathOld = Main.update_source_conf.oldFileSign;
             down();
-            CancelInvoke("getNetworkZip");
+            CancelInvoke("getDown");
         }
     }
 

@@ -18,6 +18,15 @@ public class FeedBackPopup : Popup
         FlowerStatEvent.LogStatPageEvent("feedback");
     }
 
+    /// <summary>
+    /// Opens the feedback page.
+    /// </summary>
+    public void FeedBackButton()
+    {
+        PlatformTool.platformSendUserMessage();
+        SoundBase.PlayOneShot(SoundBase.Instance.click);
+    }
+
     public void CloseButton()
     {
         Hide();

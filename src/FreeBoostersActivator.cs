@@ -208,6 +208,12 @@ public class FreeBoostersActivator : BoostersActivator
           Vibrations.DoHaptic(VibrationsHaptic.Light);
           btnStates = SpeedGoldStates.stateOfAccelerate;
           NoviceGuidePopup.Instance.stopTip();
+          // The guide's speed x2 step (8): the speed is got and the guide ends.
+          if (index == 2 && PlayerPrefs.GetInt("noviceGuideProgress") == 8)
+          {
+             NoviceGuidePopup.Instance.changeFingers_2(true);
+             NoviceGuidePopup.Instance.beginProgressEnd();
+          }
           if (index == 1)
           {
              // Type 0 logs a free use. Type 1, below, logs a tap made while cooling.

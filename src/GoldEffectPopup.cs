@@ -50,8 +50,8 @@ public class GoldEffectPopup : Popup
 
     public void Init()
     {
-        bonusCurr = Main.speedBonusCnt;   //短视频红包数
-        bonusMax = Main.speedBonusFrequency;
+        bonusCurr = Main.sunshineBonusCnt;   //短视频红包数
+        bonusMax = Main.sunshineBonusFrequency;
         // Guide step 7 and the free-boost states swap the collect button to its alternate child;
         // CloseButton restores it.
         if (PlayerPrefs.GetInt("noviceGuideProgress") == 7)

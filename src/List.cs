@@ -32,6 +32,11 @@ public class List : MonoBehaviour {
         if (!plants.isActive) {
             plants.BackFromDeep();
         }
+        // The guide's shop step (3) moves on to planting; after the guide, the planting tip.
+        if (NoviceGuidePopup.Instance.isNovice && PlayerPrefs.GetInt("noviceGuideProgress") == 3) {
+            NoviceGuidePopup.Instance.beginProgressFive();
+        }
+        NoviceGuidePopup.Instance.setShopPlantTip();
     }
 
     public void ShowPlantBadge() {
@@ -59,13 +64,24 @@ public class List : MonoBehaviour {
     }
 
     /// <summary>
-    /// The boosters' names and the video button follow the server's settings.
+    /// The boosters' names and the video button follow the server's settings; once the flowers'
+    /// countdowns have been read, the packets that waited show.
     /// </summary>
     public void InitAB() {
         foreach (BoostersActivator activator in FindObjectsOfType<BoostersActivator>()) {
             activator.UpateTitleText();
         }
         setRefrechVideo();
+        Invoke(nameof(ShowOfflineRedPacket), 1f);
+    }
+
+    /// <summary>
+    /// The full flowers whose packets waited while the player was away, all in one popup.
+    /// </summary>
+    void ShowOfflineRedPacket() {
+        if (OfflineRedPacetPopup.Instance.flowerID.Count > 0) {
+            OfflineRedPacetPopup.Instance.Show();
+        }
     }
 
     /// <summary>

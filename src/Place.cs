@@ -80,5 +80,9 @@ public class Place : MonoBehaviour {
         if (NoviceGuidePopup.Instance.myTipState == GuideTipState.AunshineTip) {
             NoviceGuidePopup.Instance.stopWaitAunshineTip();
         }
+        // The guide's land step (5) moves on to all the functions.
+        if (NoviceGuidePopup.Instance.isNovice && PlayerPrefs.GetInt("noviceGuideProgress") == 5) {
+            NoviceGuidePopup.Instance.beginProgressSeven();
+        }
     }
 }

@@ -97,6 +97,10 @@ public class PlantButton : CheckButton {
         SoundBase.PlayOneShot(SoundBase.Instance.placePlant);
         FlowerConnect.SendPlantFlower(data.index, data.level, OnServer);
         Done();
+        // The guide's planting step (4) moves on to the land.
+        if (NoviceGuidePopup.Instance.isNovice && PlayerPrefs.GetInt("noviceGuideProgress") == 4) {
+            NoviceGuidePopup.Instance.beginProgressSix();
+        }
     }
 
     void UplevePlant() {

@@ -41,12 +41,11 @@ public class PlantListSection : ListSection
 
 	public void BackFromDeep()
 	{
-		gameObject.SetActive(true);
-
 		isActive = true;
 		// Completing any running tween first keeps a half-finished hide from deactivating the
 		// panel after it reopens.
 		rect.DOKill(true);
+		gameObject.SetActive(true);
 		rect.DOAnchorPosY(0, 0.75f).SetEase(Ease.OutBack);
 		shadow.SetActive(true);
 		badge.SetActive(false);

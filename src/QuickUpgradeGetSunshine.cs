@@ -73,6 +73,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
   }
   else//有可升级的花
   {
+   isCanUp = true;
    upButtonState[0].SetActive(false);
    upButtonState[1].SetActive(true);
    needUpSunshine.gameObject.transform.GetChild(0).gameObject.SetActive(true);
@@ -116,6 +117,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
   }
   else//有可升级的花
   {
+   isCanUp = true;
    upButtonState[0].SetActive(false);
    upButtonState[1].SetActive(true);
    needUpSunshine.gameObject.transform.GetChild(0).gameObject.SetActive(true);
@@ -222,6 +224,11 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
   }
   // This always runs after every path so the button matches whatever QuickLevelUp changed.
   InvokeSetStateButtonUp();
+  // The guide's quick upgrade step (0) moves on to the red packet.
+  if (NoviceGuidePopup.Instance.isNovice == true && PlayerPrefs.GetInt("noviceGuideProgress") == 0)
+  {
+   NoviceGuidePopup.Instance.beginProgressTwo();
+  }
  }
 
  public void OnShowAD(GameDataInfo info)

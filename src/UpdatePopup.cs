@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Forced update from /app/version: shows the server's alert and opens its download address.
+/// Forced update from /app/version: shows the server's alert and download address, and opens it.
 /// It has no close, so the game does not start.
 /// </summary>
 public class UpdatePopup : Popup {
@@ -15,7 +15,7 @@ public class UpdatePopup : Popup {
     }
 
     public void ShowForUrl(string alert, string download) {
-        labels.text = alert;
+        labels.text = alert + "\n" + download;
         url = download;
         Show();
     }

@@ -14,6 +14,8 @@ using Newtonsoft.Json.Linq;
 public abstract class GameTest : IDisposable {
     protected readonly string Data = Path.Combine(Path.GetTempPath(), "flower-test-" + Guid.NewGuid().ToString("N"));
     Process game;
+    /// <summary>`device` settings the phone has from its start (e.g. "screen=1080x2340"), for the next StartGame.</summary>
+    protected readonly List<string> Device = new List<string>();
 
     /// <summary>Starts (or restarts) the game; settings are `server` settings given before the first request.</summary>
     protected string StartGame(params string[] serverSettings) {
@@ -23,6 +25,7 @@ public abstract class GameTest : IDisposable {
         info.ArgumentList.Add("--data");
         info.ArgumentList.Add(Data);
         foreach (string s in serverSettings) { info.ArgumentList.Add("--server"); info.ArgumentList.Add(s); }
+        foreach (string s in Device) { info.ArgumentList.Add("--device"); info.ArgumentList.Add(s); }
         game = Process.Start(info);
         game.ErrorDataReceived += (o, e) => { };
         game.BeginErrorReadLine();
@@ -60,12 +63,13 @@ public abstract class GameTest : IDisposable {
     }
 
     /// <summary>The server stand-in's player record.</summary>
-    protected JObject Player() => JObject.Parse(Run("server player").Trim());
+    protected JObject Player() => JObject.Parse(Run("server player").Split('\n')[0]);
 
     /// <summary>The stats server's events on a path ending so (`/pv`, `/click`), as "path,slot_id,action".</summary>
     protected string[] StatEvents(string path) {
         var list = new List<string>();
         foreach (string line in Run("server stats").Split('\n', StringSplitOptions.RemoveEmptyEntries)) {
+            if (!line.StartsWith("{")) continue;
             JObject e = JObject.Parse(line);
             if (!((string)e["path"]).EndsWith(path)) continue;
             list.Add(e["param"]["path"] + "," + e["param"]["slot_id"] + "," + e["param"]["action"]);

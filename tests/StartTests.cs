@@ -39,11 +39,11 @@ public class StartTests : GameTest {
 
     [Fact]
     public void ServerForcingAnUpdateShowsItsAlert() {
-        StartGame("force_update=1", "alert=请更新到新版本");
+        StartGame("force_update=1", "alert=请更新到新版本", "download=http://127.0.0.1/flower.apk");
         string screen = Run("screen");
 
         Assert.Contains("UpdatePopup", Popups());
-        Assert.Contains("请更新到新版本", screen);
+        Assert.Contains("请更新到新版本\\nhttp://127.0.0.1/flower.apk", screen);
     }
 
     [Fact]

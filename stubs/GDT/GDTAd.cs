@@ -1,6 +1,7 @@
 // Stand-in for the Tencent GDT ad SDK: what its video ads share. Loading reports loaded (or an
 // error when the SDK was not started or the ad has no placement id); showing plays the ad to its
-// end at once: shown, exposed, (rewarded,) completed, closed.
+// end at once: shown, exposed, (clicked when the player taps it, rewarded,) completed, closed.
+// A start ad also gives its view.
 namespace Tencent.GDT
 {
     public interface IAdListener
@@ -9,6 +10,7 @@ namespace Tencent.GDT
         void OnError(AdError error);
         void OnAdShown();
         void OnAdExposured();
+        void OnAdClicked();
         void OnVideoCompleted();
         void OnAdClosed();
     }
@@ -54,6 +56,10 @@ namespace Tencent.GDT
         {
             listener.OnAdShown();
             listener.OnAdExposured();
+            if (GDTSDK.PlayerClicks())
+            {
+                listener.OnAdClicked();
+            }
             if (listener is IRewardVideoAdListener rewardListener)
             {
                 rewardListener.OnRewarded();
@@ -96,6 +102,37 @@ namespace Tencent.GDT
         }
 
         public void ShowAD()
+        {
+            Play(listener);
+        }
+    }
+
+    // A start ad is a view that the app lays over its activity while the ad plays.
+    public class SplashAd : GDTAd
+    {
+        private IAdListener listener;
+        private readonly UnityEngine.AndroidJavaObject view = new UnityEngine.AndroidJavaObject("android.view.View");
+
+        public SplashAd(string posId) : base(posId)
+        {
+        }
+
+        public void SetListener(IAdListener listener)
+        {
+            this.listener = listener;
+        }
+
+        public UnityEngine.AndroidJavaObject GetAdView()
+        {
+            return view;
+        }
+
+        public void LoadAd()
+        {
+            Load(listener);
+        }
+
+        public void ShowAd()
         {
             Play(listener);
         }

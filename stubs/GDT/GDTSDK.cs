@@ -5,6 +5,8 @@ namespace Tencent.GDT
     public static class GDTSDK
     {
         public static bool Initialized { get; private set; }
+        // Whether the player taps an ad while it plays; the host's device says.
+        public static System.Func<bool> PlayerClicks = () => false;
 
         public static void Init()
         {

@@ -88,6 +88,11 @@ namespace GameServer
                     ServeSource(ctx);
                     return;
                 }
+                if (Settings.no_answer.Contains(path))
+                {
+                    ctx.Response.StatusCode = 503;
+                    return;
+                }
                 string query = ctx.Request.RawUrl.Contains('?') ? ctx.Request.RawUrl.Substring(ctx.Request.RawUrl.IndexOf('?') + 1) : "";
                 if (ctx.Request.HttpMethod == "POST")
                 {
@@ -168,6 +173,10 @@ namespace GameServer
             if (!signedIn && model != "/app/version")
             {
                 return Reply(1002, "请先登录", null);
+            }
+            if (Settings.refuse.TryGetValue(model, out string refused))
+            {
+                return Reply(1, refused, null);
             }
             Dictionary<string, object> req = new Dictionary<string, object>();
             string text = param.GetValueOrDefault("text", "");
@@ -282,7 +291,7 @@ namespace GameServer
                     d["ad_slot"] = Str(req, "ad_slot");
                     d["ad_type"] = Str(req, "ad_type");
                     d["ad_platform"] = s.ad_platform;
-                    d["ad_code_id"] = s.ad_platform + "_" + Str(req, "ad_type");
+                    d["ad_code_id"] = s.ad_fill == 1 ? s.ad_platform + "_" + Str(req, "ad_type") : "";
                     break;
                 case "POST /app/ad":
                     p.ad_views += Int(req, "ad_valid") == 1 ? 1 : 0;
@@ -417,7 +426,7 @@ namespace GameServer
                 d["ad_slot"] = slot;
                 d["ad_type"] = type;
                 d["ad_platform"] = Settings.ad_platform;
-                d["ad_code_id"] = Settings.ad_platform + "_" + type;
+                d["ad_code_id"] = Settings.ad_fill == 1 ? Settings.ad_platform + "_" + type : "";
             }
         }
 

@@ -37,6 +37,8 @@ namespace GameServer
         /// returning player), "get_bonus", "get_bonus_countdown", "level" (levels 5, 10, 15, 20).
         /// </summary>
         public Dictionary<string, string> ad_slots = new Dictionary<string, string>();
+        /// <summary>0: slots are handed out with no ad code id, so no ad loads for them.</summary>
+        public int ad_fill = 1;
         /// <summary>Zip served as the resource pack; its MD5 is the file sign unless update_source_sign is set.</summary>
         public string update_source;
         public string update_source_sign;
@@ -46,5 +48,9 @@ namespace GameServer
         /// <summary>Withdrawal amounts; the first is the once-only newcomer amount.</summary>
         public float[] withdraw_amounts = { 0.3f, 1, 5, 10, 20, 50 };
         public string[] withdraw_list = { "陈**成功提现0.3元", "moon***成功提现1元", "刘**成功提现5元" };
+        /// <summary>Paths answered with code 1 and this msg, e.g. {"/app/bonus":"系统繁忙"}.</summary>
+        public Dictionary<string, string> refuse = new Dictionary<string, string>();
+        /// <summary>Paths left with no answer (the request fails), e.g. ["/app/bonus"].</summary>
+        public List<string> no_answer = new List<string>();
     }
 }

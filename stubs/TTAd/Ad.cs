@@ -1,6 +1,8 @@
 // Stand-in for the tt ad SDK that ADController drives. There is no ad network here: an ad with a
 // code id loads at once; showing a feed (picture) ad keeps it on screen until it is disposed,
 // any other ad plays to its end at once: shown, completed, closed.
+using System.Collections.Generic;
+
 namespace TTAd
 {
     public enum AdKind
@@ -27,7 +29,8 @@ namespace TTAd
         // The player the reward is for, as the SDK is told.
         public readonly string UserId;
         private readonly IAdListener listener;
-        private bool onScreen;
+        // The feed ads on screen now.
+        public static readonly List<Ad> OnScreen = new List<Ad>();
 
         private Ad(AdKind kind, string codeId, string userId, IAdListener listener)
         {
@@ -52,7 +55,7 @@ namespace TTAd
             listener.OnShown();
             if (Kind == AdKind.Feed)
             {
-                onScreen = true;
+                OnScreen.Add(this);
                 return;
             }
             listener.OnCompleted();
@@ -62,9 +65,8 @@ namespace TTAd
         // Closes a feed ad that is on screen.
         public void Dispose()
         {
-            if (onScreen)
+            if (OnScreen.Remove(this))
             {
-                onScreen = false;
                 listener.OnClosed();
             }
         }
