@@ -3,13 +3,16 @@ using UnityEngine;
 
 /// <summary>
 /// The lock on the first closed floor. A tap opens the floor once the player's level reaches
-/// levelReq (Formula.GetFloorReLevel).
+/// levelReq (Formula.GetFloorReLevel); the top floor keeps its lock, as the guide's tips read it.
 /// </summary>
 public class FloorLock : MonoBehaviour {
     public TextMeshPro label;
     public int levelReq;
 
     public void Unlock() {
+        if (Main.floors >= FloorBase.Instance.floors.Length) {
+            return;
+        }
         if (Main.level < levelReq) {
             List.Instance.ShowPlus("账号需达到" + levelReq + "级");
             return;

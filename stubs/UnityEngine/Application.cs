@@ -33,7 +33,7 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         internal static void OnLog(string message, string stack, LogType type) => logMessageReceived?.Invoke(message, stack, type);
 
-        public static void Quit() => Engine.QuitRequested = true;
+        public static void Quit() => Engine.Quit();
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
 

@@ -238,6 +238,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Application.Quit: every script gets OnApplicationQuit, then the frame loop ends.</summary>
+        internal static void Quit()
+        {
+            foreach (var mb in behaviours.ToArray())
+                if (!mb.destroyed) Message(mb, "OnApplicationQuit");
+            QuitRequested = true;
+        }
+
         static object Message(MonoBehaviour mb, string name)
         {
             var m = FindMethod(mb.GetType(), name, 0);
