@@ -12,8 +12,7 @@ public class SunshineTests : GameTest {
         Run("send PlantListSection HideDeep");
     }
 
-    // A field of the server's player record (what floats up on the screen prints after it).
-    JToken Record(string field) => JObject.Parse(Run("server player").Split('\n')[0])[field];
+    JToken Record(string field) => Player()[field];
 
     [Fact]
     public void ShopBuysAFlowerOntoAFreePlaceAndItsFirstPlantingBringsACashPack() {
