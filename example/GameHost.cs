@@ -288,7 +288,8 @@ public class GameHost {
         // How much of the world the camera shows (CameraFix widens it on a narrow screen).
         Print("camera: size " + Camera.main.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture) + ", top bar at " + TopBar.Instance.bar.anchoredPosition.y.ToString(CultureInfo.InvariantCulture));
         Print("flowers: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Place>().Where(p => p.HavePlant())
-            .Select(p => p.name + " " + GamePlay.Instance.plantInfos[p.data.index].name + " Lv." + p.data.level)));
+            .Select(p => p.name + " " + GamePlay.Instance.plantInfos[p.data.index].name + " Lv." + p.data.level
+                + (p.redEnvelope.HarvestButton.activeInHierarchy ? " HarvestButton" : "") + (p.redEnvelope.TimerButton.activeInHierarchy ? " TimerButton" : ""))));
         // Their looks: the sprite shown, the one it cross-fades from, dimmed while picked up; and the badges shown.
         Print("looks: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Place>().Where(p => p.HavePlant()).Select(p => p.name + " " + p.skin.foreground.sprite.name
             + (p.skin.foreground_animated.sprite != null && p.skin.foreground_animated.color.a > 0 ? " from " + p.skin.foreground_animated.sprite.name : "")

@@ -89,7 +89,7 @@ public class Scene {
         Add<LevelUpPopup>();
         GoldEffectPopup gold = Add<GoldEffectPopup>();
         Add<RewardGoldPopup>();
-        Add<NewRewardCashPopup>();
+        NewRewardCashPopup reward = Add<NewRewardCashPopup>();
         Add<OfflineRedPacetPopup>();
         CashWithDrawPopup withdraw = Add<CashWithDrawPopup>();
         CashWithDrawRecordPopup records = Add<CashWithDrawRecordPopup>();
@@ -194,6 +194,13 @@ public class Scene {
             string close = popup.GetType().GetMethod("CloseButton") != null ? "CloseButton" : popup is ExitPopup ? "Hide" : null;
             if (close != null) back.myUnityEvent.AddListener(() => popup.SendMessage(close));
         }
+        // Each reward's labels hide with their view; the unopened packet's back key is its own close.
+        reward.cashLabels.transform.SetParent(reward.cashUIView.transform, false);
+        reward.totalCashLabels.transform.SetParent(reward.cashUIView.transform, false);
+        reward.labels.transform.SetParent(reward.goldUIView.transform, false);
+        var unopened = reward.openUIView.AddComponent<AndroidBackButtonHandler>();
+        unopened.myUnityEvent = new UnityEvent();
+        unopened.myUnityEvent.AddListener(reward.closeOpenUI);
 
         foreach (GameObject root in roots) root.SetActive(true);
     }

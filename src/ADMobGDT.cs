@@ -328,6 +328,11 @@ public class ADMobGDT : MonoBehaviour
             string msg = "OnError" + error.GetErrorMsg();
             ToastHelper.ShowToast(msg);
             Debug.unityLogger.Log(Constants.tagForLog, msg);
+            example.adParam.state = ADEventType.ad_get_error;
+            example.adParam.msg = error.GetErrorMsg();
+            example.OnEvent();
+            // Nothing was shown, so nothing was watched.
+            example.onAdBack(0, 0);
         }
 
         public void OnAdShown()

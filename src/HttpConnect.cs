@@ -20,7 +20,10 @@ public class HttpConnect : MonoBehaviour {
     /// </summary>
     public static string RetError = "HttpConnect.RetError";
 
-    private static readonly HttpClient client = new HttpClient();
+    /// <summary>
+    /// One connection to the server, so the requests reach it, and their replies come back, in the order sent.
+    /// </summary>
+    private static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { MaxConnectionsPerServer = 1 });
 
     void Awake() {
         Instance = this;
@@ -35,9 +38,10 @@ public class HttpConnect : MonoBehaviour {
             FlowerConnect.ShowLoadingPopup();
         }
         Task<string> task = Send(url, type, param);
-        while (!task.IsCompleted) {
+        // As in Unity, a reply never lands in the frame that sent it.
+        do {
             yield return null;
-        }
+        } while (!task.IsCompleted);
         if (showLoading) {
             FlowerConnect.CloseLoadingPopup();
         }

@@ -34,8 +34,8 @@ public class Place : MonoBehaviour {
     }
 
     public void LevelUp() {
-        ShowLook();
         skin.LevelUpAnimation();
+        ShowLook();
     }
 
     void ShowLook() {

@@ -47,6 +47,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
    quickButton = List.Instance.plants.GetQuickUpMinimumPriceButton();
    if (quickButton == null)
    {
+    isCanUp = true;
     upButtonState[0].SetActive(false);
     upButtonState[1].SetActive(true);
     needUpSunshine.text = "需种植新花";
@@ -97,6 +98,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
    quickButton = List.Instance.plants.GetQuickUpMinimumPriceButton();
    if (quickButton == null)
    {
+    isCanUp = true;
     upButtonState[0].SetActive(false);
     upButtonState[1].SetActive(true);
     needUpSunshine.text = "需种植新花";

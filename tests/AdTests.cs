@@ -39,6 +39,15 @@ public class AdTests : GameTest {
         Assert.Contains("level,ad_close,200", StatEvents("/click"));
         Assert.Equal(1, (int)Player()["ad_views"]);
         Assert.Empty(Popups());
+
+        // One that fails to load resumes the game.
+        Run("server ad_fill 0");
+        Run("send TestDataSimulation changeLevel 10");
+        Run("send LevelUpPopup Show");
+        Run("send LevelUpPopup Collect");
+        Run("wait 1");
+        Assert.Contains("level,ad_get_error,404", StatEvents("/click"));
+        Assert.Empty(Popups());
     }
 
     [Fact]

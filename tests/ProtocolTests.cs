@@ -30,6 +30,13 @@ public class ProtocolTests {
             Assert.Null(refused.gameInfo);
             Assert.Contains("签名错误", host.Execute("wait 0.1"));
             Assert.Equal(-1, FlowerConnect.GetReturnData(HttpConnect.RetError).code);
+
+            // A reply lands in a later frame than its send, even one that is there at once.
+            string ret = null;
+            HttpConnect.Instance.SendRequestMessage("no-such-address", RequestType.GET, new Dictionary<string, string>(), r => ret = r, false);
+            Assert.Null(ret);
+            host.Execute("wait 0.1");
+            Assert.Equal(HttpConnect.RetError, ret);
         } finally {
             host.Stop();
         }

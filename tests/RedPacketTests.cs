@@ -68,18 +68,23 @@ public class RedPacketTests : GameTest {
     }
 
     [Fact]
-    public void UnopenedPacketClosesAndASunshineRewardIsCollected() {
-        StartPlaying("hide_novice=1", "red_bag_alert=2", "sunshine_every=1");
+    public void UnopenedPacketClosesByTheBackKeyAndASunshineRewardShowsNoCash() {
+        StartPlaying("hide_novice=1", "red_bag_alert=2", "sunshine_every=2", "countdown_bonus={\"init\":[1,60],\"normal\":90}");
+        Run("send TimrCashPackBar ShowCashRewardPopup");
+        Run("send NewRewardCashPopup OpenRedCash");
+        Run("send NewRewardCashPopup CloseButton");
         Plant();
         Run("send CashPacksBar ShowCashRewardPopup");
-        Run("send NewRewardCashPopup closeOpenUI");
+        Assert.DoesNotContain("[shown]", Run("back"));
         Assert.Empty(Popups());
         Assert.Contains("hongbao,close,200", StatEvents("/click"));
         Assert.Equal(1, (int)Player()["cash_number"]);
 
         Run("send CashPacksBar ShowCashRewardPopup");
         Run("send NewRewardCashPopup OpenRedCash");
-        Assert.Contains("labels: 恭喜获得300阳光奖励", Run("screen"));
+        string screen = Run("screen");
+        Assert.Contains("labels: 恭喜获得300阳光奖励", screen);
+        Assert.DoesNotContain("余额", screen);
         double before = Sunshine();
         Assert.Contains("[shown] +300", Run("send NewRewardCashPopup CloseButton"));
         Assert.InRange(Sunshine() - before, 300, 305);
@@ -123,14 +128,16 @@ public class RedPacketTests : GameTest {
         StartPlaying("hide_novice=1", "flower_full_time_range=[0,1]");
         FullFlower();
         Run("wait 1.5");
+        Assert.Contains("flowers: Place0_0 向日葵 Lv.50 HarvestButton\n", Run("screen"));
         Run("server refuse {\"/member/flower/full\":\"系统繁忙\"}");
         Assert.Contains("[shown] 系统繁忙", Run("send Place0_0/redEnvelope ShowADgetredCash") + Run("wait 1"));
         Assert.Equal(0, (int)Player()["full_flowers"]);
-        Assert.DoesNotContain("TimerButton", Run("screen"));
+        Assert.Contains("Lv.50 HarvestButton\n", Run("screen"));
 
         Run("server refuse {}");
         Run("send Place0_0/redEnvelope ShowADgetredCash");
         string screen = Run("screen");
+        Assert.Contains("Lv.50 TimerButton\n", screen);
         Assert.Contains("redEnvelope/TimerButton/bubble/time: 59:5", screen);
         Assert.Contains(Bar + "x2", screen);
         JObject p = Player();

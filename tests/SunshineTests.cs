@@ -68,8 +68,14 @@ public class SunshineTests : GameTest {
     }
 
     [Fact]
-    public void QuickUpgradeShortOfSunshineShowsProgressAndOffersTheRewardPopup() {
-        PlantFirstFlower();
+    public void QuickUpgradeWithNoFlowerPointsToTheShopAndShortOfSunshineOffersTheRewardPopup() {
+        StartPlaying("hide_novice=1", "free_speed_ab=1");
+        Assert.Contains("[shown] 暂无可升级的植物", Run("send QuickUpgradeGetSunshine QuickUpGetSun") + Run("wait 3.2"));
+        Assert.Empty(Popups());
+
+        Run("send ShopButton");
+        Run("send PlantButton(Clone)#0 Buy");
+        Run("send PlantListSection HideDeep");
         Run("send TestDataSimulation changebubbles 10");
         Run("wait 1.2");
         Assert.Matches(@"QuickUpgradeGetSunshine/press: 下次升级进度[34]\d", Run("screen"));
@@ -230,16 +236,18 @@ public class SunshineTests : GameTest {
         Run("wait 1");
         Assert.DoesNotContain("PlusText", Run("screen"));
 
+        // Lv.11 takes the second look.
+        Run("send TestDataSimulation changebubbles 1000000");
         Run("send ShopButton");
-        Run("send PlantButton(Clone)#0 Buy");
-        Assert.Contains("looks: Place0_0 0_1 from 0_1\n", Run("screen"));
+        for (int i = 0; i < 10; i++) Run("send PlantButton(Clone)#0 Buy");
+        Assert.Contains("looks: Place0_0 0_2 from 0_1\n", Run("screen"));
         Run("wait 1");
-        Assert.Contains("looks: Place0_0 0_1\n", Run("screen"));
+        Assert.Contains("looks: Place0_0 0_2\n", Run("screen"));
 
         Run("send Place0_0 OnMouseDown");
         Run("wait 1");
-        Assert.Contains("looks: Place0_0 0_1 dimmed\n", Run("screen"));
+        Assert.Contains("looks: Place0_0 0_2 dimmed\n", Run("screen"));
         Run("send Place0_0 OnMouseUp");
-        Assert.Contains("looks: Place0_0 0_1\n", Run("screen"));
+        Assert.Contains("looks: Place0_0 0_2\n", Run("screen"));
     }
 }
