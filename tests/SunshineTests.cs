@@ -7,9 +7,21 @@ public class SunshineTests : GameTest {
     // Plays with the shop's first flower (向日葵, 30 sunshine) planted on Place0_0.
     void PlantFirstFlower(params string[] serverSettings) {
         StartPlaying(serverSettings);
+        Plant(0);
+    }
+
+    void Plant(int row) {
         Run("send ShopButton");
-        Run("send PlantButton(Clone)#0 Buy");
+        Run("send PlantButton(Clone)#" + row + " Buy");
         Run("send PlantListSection HideDeep");
+    }
+
+    // Plays a level up with the second flower (雏菊) planted.
+    void LevelUpWithSecondFlower() {
+        StartPlaying();
+        Run("send TestDataSimulation changebubbles 1000");
+        Plant(1);
+        Run("send TopBar LevelUp");
     }
 
     JToken Record(string field) => Player()[field];
@@ -73,9 +85,7 @@ public class SunshineTests : GameTest {
         Assert.Contains("[shown] 暂无可升级的植物", Run("send QuickUpgradeGetSunshine QuickUpGetSun") + Run("wait 3.2"));
         Assert.Empty(Popups());
 
-        Run("send ShopButton");
-        Run("send PlantButton(Clone)#0 Buy");
-        Run("send PlantListSection HideDeep");
+        Plant(0);
         Run("send TestDataSimulation changebubbles 10");
         Run("wait 1.2");
         Assert.Matches(@"QuickUpgradeGetSunshine/press: 下次升级进度[34]\d", Run("screen"));
@@ -101,12 +111,7 @@ public class SunshineTests : GameTest {
 
     [Fact]
     public void FullLevelProgressRaisesTheLevelAndCollectingTellsTheServer() {
-        StartPlaying();
-        Run("send TestDataSimulation changebubbles 1000");
-        Run("send ShopButton");
-        Run("send PlantButton(Clone)#1 Buy");
-        Run("send PlantListSection HideDeep");
-        Run("send TopBar LevelUp");
+        LevelUpWithSecondFlower();
         string screen = Run("screen");
         Assert.Contains("LevelUpPopup", Popups());
         Assert.Contains("LevelUpPopup/popup/labels: 恭喜获得奖励600阳光", screen);
@@ -122,9 +127,7 @@ public class SunshineTests : GameTest {
         StartPlaying("ad_slots={\"level\":\"video\"}");
         Run("send TestDataSimulation changeLevel 4");
         Run("send TestDataSimulation changebubbles 100000");
-        Run("send ShopButton");
-        Run("send PlantButton(Clone)#2 Buy");
-        Run("send PlantListSection HideDeep");
+        Plant(2);
         Run("send TopBar LevelUp");
         Assert.Contains("[toast] OnAdShown", Run("send LevelUpPopup Collect") + Run("wait 0.5"));
 
@@ -134,12 +137,7 @@ public class SunshineTests : GameTest {
 
     [Fact]
     public void LevelUpX2PlaysAVideoAndPaysThreeTimes() {
-        StartPlaying();
-        Run("send TestDataSimulation changebubbles 1000");
-        Run("send ShopButton");
-        Run("send PlantButton(Clone)#1 Buy");
-        Run("send PlantListSection HideDeep");
-        Run("send TopBar LevelUp");
+        LevelUpWithSecondFlower();
 
         Assert.Contains("[shown] +1800", Run("send LevelUpPopup Collectx2") + Run("wait 0.3"));
         Assert.Empty(Popups());
