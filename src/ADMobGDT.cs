@@ -46,10 +46,9 @@ public class ADMobGDT : MonoBehaviour
 #region 视频广告
     private RewardVideoAd rewardVideoAd;
     /// <summary>
-    /// Shared by every instance and by both the rewarded and the interstitial listeners, so loading
-    /// one ad kind resets the ready flag for the other.
+    /// This instance's ad has loaded; each instance loads one ad at a time.
     /// </summary>
-    private static bool isLoaded = false;
+    private bool isLoaded = false;
     private Action<bool> backFun;
     private Action<GameDataInfo> backFunInfo;
     private Action<GameDataInfo> eventBackInfo;
@@ -90,7 +89,7 @@ public class ADMobGDT : MonoBehaviour
  
         public void OnAdLoaded()
         {
-            isLoaded = true;
+            example.isLoaded = true;
 
             // Shows straight after loading only when a loadAndShow call set autoShow; onAdBack
             // clears it.
@@ -202,8 +201,6 @@ public class ADMobGDT : MonoBehaviour
 
     public void ShowRewardVideoAd()
     {
-        // isLoaded is static, so this can pass while rewardVideoAd is a newly made ad that has not
-        // finished loading.
         if (rewardVideoAd != null && isLoaded)
         {
             Debug.unityLogger.Log(Constants.tagForLog, "rewardad ecpmlevel=" + rewardVideoAd.GetECPMLevel());
@@ -271,6 +268,7 @@ public class ADMobGDT : MonoBehaviour
     /// </summary>
     public void LoadFullVideoAd()
     {
+        adType = 3;
         isLoaded = false;
         fullScreenVideoAd = new UnifiedInterstitialAd(this.adID);
         UnifiedInterstitialAdListener listener = new UnifiedInterstitialAdListener(this);
@@ -310,7 +308,7 @@ public class ADMobGDT : MonoBehaviour
         private const string TAG = "FullScreenAdInteractionListener：";
         public void OnAdLoaded()
         {
-            isLoaded = true;
+            example.isLoaded = true;
 
             string msg = "OnAdLoaded";
             ToastHelper.ShowToast(msg);
@@ -620,9 +618,7 @@ public class ADMobGDT : MonoBehaviour
         Debug.Log("" + TAG + duration + "：gameInfo.duration：" + this.gameInfo.duration);
         backFunInfo.Invoke(this.gameInfo);
         backFunInfo = null;
-        // Only adType 2 and 3 drop the ad object here; 1, 4 and 5 keep theirs. LoadFullVideoAd
-        // never sets adType, so after a rewarded load it stays 2 and closing an interstitial goes
-        // through DisposeViodAd.
+        // Only adType 2 and 3 drop the ad object here; 1, 4 and 5 keep theirs.
         switch (adType)
         {
             case 1:

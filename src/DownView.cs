@@ -164,6 +164,7 @@ public class DownView : MonoBehaviour
                 {
                     downInfo = "资源无效，重新下载";
                     Debug.Log(downInfo);
+                    isErro = true;
                     Directory.Delete(toPath, true);
                 }
             }
@@ -279,7 +280,13 @@ public class DownView : MonoBehaviour
             }
             Debug.LogError("get ReponseStream ");
             ServicePointManager.DefaultConnectionLimit = 100;
-            dwnRes = request.GetResponse().GetResponseStream();
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            if (exists > 0 && response.StatusCode != HttpStatusCode.PartialContent)
+            {
+                // The server sent the whole file, not the rest of it: start the file over.
+                fs.SetLength(0);
+            }
+            dwnRes = response.GetResponseStream();
             int c_buffer = 1024 * 10;
             byte[] buffer = new byte[c_buffer];
             int buffSize = dwnRes.Read(buffer, 0, c_buffer);
@@ -310,6 +317,10 @@ public class DownView : MonoBehaviour
         {
             Debug.LogException(e);
             downInfo = "发生网络错误";
+            if (fs != null)
+                fs.Close();
+            if (dwnRes != null)
+                dwnRes.Close();
             isErro = true;
             complete = true;
         }

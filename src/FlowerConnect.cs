@@ -569,7 +569,6 @@ public static class FlowerConnect{
     public static void OnGetAppAD(string ret) {
         Debug.Log("OnGetAppAD: " + ret);
         if (ret == HttpConnect.RetError) {
-            bonusNonce--;
             return;
         }
         ServerInfo s_info = GetReturnData(ret);
@@ -790,7 +789,17 @@ public static class FlowerConnect{
     public static void GetDownUrlInfo() {
         string model = "/common/update_source";
         GameDataInfo gameInfo = null;
-        SendMsg<GameDataInfo>(RequestType.GET, model, gameInfo, OnDrawCashInfo);
+        SendMsg<GameDataInfo>(RequestType.GET, model, gameInfo, OnGetDownUrlInfo);
+    }
+
+    /// <summary>
+    /// 受到资源更新信息返回
+    /// </summary>
+    public static void OnGetDownUrlInfo(string ret) {
+        ServerInfo s_info = GetReturnData(ret);
+        if (s_info.code == 0 && s_info.gameInfo != null) {
+            Main.update_source_conf = s_info.gameInfo.update_source_conf;
+        }
     }
 
     /// <summary>
@@ -1019,6 +1028,8 @@ public static class FlowerConnect{
             commParam.text = Slat.SlatEncrypt(str, 6);
             Debug.Log(str);
             Debug.Log(commParam.text);
+        } else {
+            commParam.text = null;
         }
 
         commParam.sig = null;
@@ -1063,6 +1074,7 @@ public static class FlowerConnect{
         }
         commParam.uuid = uuid;
 
+        commParam.text = null;
         commParam.sig = null;
 
         Dictionary<string, string> paraminfo = GetTypeInfoForDictString<CommParamInfo>(commParam);

@@ -70,9 +70,8 @@ public class SystemTool
     }
     public static long getNowTimes()
     {
-        // DateTime.Now is local time, so the result is offset from true Unix time by the device
-        // time zone, for example 8 hours at UTC+8.
-        return SystemTool.getTimes(DateTime.Now);
+        // The epoch is UTC, so the time taken from it is UTC too, whatever the device time zone.
+        return SystemTool.getTimes(DateTime.UtcNow);
     }
     #endregion
 
@@ -159,9 +158,8 @@ public class SystemTool
             _oaIDBack(OAID);
             return;
         }
-        // "null" is the not-yet-requested marker; setting OAID to "" before the native call means
-        // a second call made while the first is pending returns without ever invoking its
-        // callback.
+        // "null" is the not-yet-requested marker; OAID is "" while the native call is pending, and a
+        // second call made then waits for the same answer.
         if (OAID == "null")
         {
             OAID = "";
@@ -170,12 +168,16 @@ public class SystemTool
                 _oaIDBack(OAID);
                 return;
             }
-            // Only one pending callback is held; it is cleared after firing so it runs once.
+            // Every pending callback is held; they are cleared after firing so each runs once.
             oaIDBack = _oaIDBack;
             JavaCallUnityCs javaCallUnityCs = new JavaCallUnityCs();
             javaCallUnityCs.oaidBack = javaOAIDDBack;
             // The result is delivered asynchronously through javaOAIDDBack.
             oaidTool.CallStatic<string>("getOAID", javaCallUnityCs);
+        }
+        else
+        {
+            oaIDBack += _oaIDBack;
         }
 
     }

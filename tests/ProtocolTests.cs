@@ -37,6 +37,22 @@ public class ProtocolTests {
             Assert.Null(ret);
             host.Execute("wait 0.1");
             Assert.Equal(HttpConnect.RetError, ret);
+
+            // A request or a stats event with no payload carries no text of the request before it.
+            FlowerConnect.SendGetAppAD("video", "get_bonus", i => { });
+            Assert.NotNull(FlowerConnect.commParam.text);
+            FlowerConnect.SendDrawCashInfo(i => { });
+            Assert.Null(FlowerConnect.commParam.text);
+            FlowerConnect.SendGetAppAD("video", "get_bonus", i => { });
+            FlowerStatEvent.LogStatPageEvent("map");
+            Assert.Null(FlowerConnect.commParam.text);
+
+            // The resource update query gives the update settings.
+            host.Execute("server update_source " + typeof(ProtocolTests).Assembly.Location);
+            host.Execute("server update_source_sign 0123456789abcdef0123456789abcdef");
+            FlowerConnect.GetDownUrlInfo();
+            host.Execute("wait 0.5");
+            Assert.Equal("0123456789abcdef0123456789abcdef", Main.update_source_conf.newFileSign);
         } finally {
             host.Stop();
         }
