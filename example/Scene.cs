@@ -198,6 +198,7 @@ public class Scene {
         reward.cashLabels.transform.SetParent(reward.cashUIView.transform, false);
         reward.totalCashLabels.transform.SetParent(reward.cashUIView.transform, false);
         reward.labels.transform.SetParent(reward.goldUIView.transform, false);
+        foreach (GameObject g in reward.collect.Concat(reward.collectx2)) g.AddComponent<Button>();
         var unopened = reward.openUIView.AddComponent<AndroidBackButtonHandler>();
         unopened.myUnityEvent = new UnityEvent();
         unopened.myUnityEvent.AddListener(reward.closeOpenUI);

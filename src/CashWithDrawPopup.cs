@@ -101,6 +101,9 @@ public class CashWithDrawPopup : Popup
         infoIndex = 900000;
         for (int itemIndex = 0; itemIndex < messageScrollingInfo.Length; itemIndex++)
         {
+            // A running scroll stops here, so its callbacks don't move the rows after this layout.
+            messageScrollingInfo[itemIndex].DOKill();
+            messageScrollingInfo[itemIndex].gameObject.SetActive(true);
             messageScrollingInfo[itemIndex].GetComponent<Text>().text = withdraw_list[itemIndex];
             messageScrollingInfo[itemIndex].anchoredPosition = new Vector2(0, 100 * itemIndex - 100);
         }
@@ -262,7 +265,8 @@ public class CashWithDrawPopup : Popup
                     {
                         if (cashQuota[i].canWithdraw == 1)
                         {
-                            withDrawButton.gameObject.SetActive(true);
+                            // An unbound account keeps the blocked button instead.
+                            withDrawButton.gameObject.SetActive(gameInfo.bind_status != 0);
                         }
                         else
                         {

@@ -40,11 +40,20 @@ public class FreeBoostersActivator : BoostersActivator
 
     private IEnumerator waitNetGet()
     {
-       // Main.boosters[index] is only read after this half-second delay.
+       // Main.boosters[index] is only read after this half-second delay. Start and OnEnable both
+       // get here, so the handlers are taken off first and stand once.
        yield return new WaitForSeconds(0.5f);
+       Main.boosters[index].timer.OnUpdate -= OnTimerUpdates;
+       Main.boosters[index].timer.OnComplete -= OnTimerCompletes;
        Main.boosters[index].timer.OnUpdate += OnTimerUpdates;
        Main.boosters[index].timer.OnComplete += OnTimerCompletes;
         UpdateLabels();
+    }
+
+    private void OnDisable()
+    {
+       Main.boosters[index].timer.OnUpdate -= OnTimerUpdates;
+       Main.boosters[index].timer.OnComplete -= OnTimerCompletes;
     }
 
     public override void Check()
@@ -124,8 +133,8 @@ public class FreeBoostersActivator : BoostersActivator
           else
           {
              btnStates = SpeedGoldStates.stateOfCooling;
-             // TimeSpan.Seconds is the 0–59 part only: 90 s elapsed passes 30.
-             Main.boosters[index].ResetActivate(btnStates, elapsedTime.Seconds);
+             // The whole time elapsed: 90 s elapsed passes 90.
+             Main.boosters[index].ResetActivate(btnStates, (int)elapsedTime.TotalSeconds);
              Check();
              Vibrations.DoHaptic(VibrationsHaptic.Light);
              List.Instance.SpeedVideo.gameObject.SetActive(true);

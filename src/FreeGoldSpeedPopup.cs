@@ -34,12 +34,12 @@ public class FreeGoldSpeedPopup : MonoBehaviour
         toDayFourAM = new System.DateTime(System.DateTime.Now.Date.Year, System.DateTime.Now.Date.Month, System.DateTime.Now.Date.Day, hours, mins, secs);
         System.DateTime savedataFourAM = System.DateTime.FromBinary(System.Convert.ToInt64(PlayerPrefs.GetString("SunshineSpeedTime", "0")));
         System.DateTime todayNow = System.DateTime.Now;
-        // Before today's reset time the saved state is kept; after it, the state resets only if
-        // the last save came before that time.
+        // Before today's reset time the saved state is kept unless the last save came before
+        // yesterday's reset; after it, the state resets only if the last save came before that time.
         if (toDayFourAM.CompareTo(todayNow) >= 0)
         {
             Debug.Log("4am前数据不处理");
-            clickSunshineSpeedType = PlayerPrefs.GetInt("SunshineSpeedType", 0);
+            clickSunshineSpeedType = toDayFourAM.AddDays(-1).CompareTo(savedataFourAM) >= 0 ? 0 : PlayerPrefs.GetInt("SunshineSpeedType", 0);
         }
         else
         {

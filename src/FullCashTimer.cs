@@ -39,7 +39,7 @@ public class FullCashTimer: CashTimer
     {
         key++;
         // Clamps so the key stays on the last entry: with 4 entries it stops at 3.
-        if (GamePlay.flowerCashTimer.Length == key)
+        if (GamePlay.flowerCashTimer != null && GamePlay.flowerCashTimer.Length == key)
         {
             key = GamePlay.flowerCashTimer.Length - 1;
         }

@@ -224,9 +224,8 @@ public class GoldEffectPopup : Popup
 
     public void SetCashRedPack()
     {
-        // Stops an unfinished fly animation first; its completion callback does not run, so the
-        // position is reset only by this new run.
-        cashPackSrcRect.DOKill(false);
+        // Completes an unfinished fly animation first, so its reset runs before this run starts.
+        cashPackSrcRect.DOKill(true);
         cashPackSrcRect.gameObject.SetActive(true);
         Vector3 firstPoint = cashPackDesRect.transform.TransformPoint(cashPackSrcRect.localPosition);
         Vector3 firstDesPoint = cashPackSrcRect.transform.InverseTransformPoint(firstPoint);

@@ -65,12 +65,14 @@ public class NewRewardCashPopup : Popup
 			this.collect[0].gameObject.SetActive(true);
 			this.collect[1].gameObject.SetActive(true);
 		}
-		// When cash is hidden the x2 buttons stay off even if bonus_half is positive, which can
-		// leave no collect button visible.
+		// When cash is hidden the x2 buttons stay off even if bonus_half is positive, and the plain
+		// collect buttons show in their place.
 		if (Main.isCashHide)
 		{
 			this.collectx2[0].SetActive(false);
 			this.collectx2[1].SetActive(false);
+			this.collect[0].SetActive(true);
+			this.collect[1].SetActive(true);
 		}
 		if (this.bonusType == 1)
 		{
@@ -298,6 +300,7 @@ public class NewRewardCashPopup : Popup
 			{
 				Debug.Log("关闭banner广告");
 			});
+			this.gameADInfo = null;
 		}
 	}
 

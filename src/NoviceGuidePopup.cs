@@ -239,7 +239,7 @@ public class NoviceGuidePopup : Popup
             v.SetActive(false);
         }
         PlayerPrefs.SetInt("noviceGuideProgress", 7);
-        if (Main.freeQuickenType == 2 || Main.speed_radical_ab==1 ) {
+        if (Main.freeQuickenType == 2 || Main.speed_radical_ab==1 || Main.fullRedEnvelopeType == 2) {
             PlayerPrefs.SetInt("noviceGuideProgress", 9);
             isNovicEnd = true;
         } 

@@ -74,9 +74,9 @@ public class PlantListSection : ListSection
 			k++;
 		}
 		checkButtons = new List<CheckButton>(section.GetComponentsInChildren<CheckButton>(true));
-		// Content height is 50 per row plus 10; Highlight relies on this to turn a row index into
-		// a scroll position.
-		scrollRect.content.sizeDelta = new Vector2(0, 50 * k + 10);
+		// Content height is one row step (150) per row plus 10; Highlight relies on this to turn a
+		// row index into a scroll position.
+		scrollRect.content.sizeDelta = new Vector2(0, -deltaY * k + 10);
 	}
 
 	public void Highlight(int index)
@@ -94,8 +94,8 @@ public class PlantListSection : ListSection
 			}
 			num++;
 		}
-		// With 4 rows the height is 210, so row 2 scrolls to 1 - 100/200 = 0.5.
-		scrollRect.DOVerticalNormalizedPos(1f - 50 * num / (scrollRect.content.sizeDelta.y - 10), 0.25f);
+		// With 4 rows the height is 610, so row 2 scrolls to 1 - 300/600 = 0.5.
+		scrollRect.DOVerticalNormalizedPos(1f - -deltaY * num / (scrollRect.content.sizeDelta.y - 10), 0.25f);
 		((PlantButton)checkButtons[num]).Highlight();
 	}
 
@@ -218,7 +218,7 @@ public class PlantListSection : ListSection
 			{
 				button = i;
 			}
-			else if (i.plant != null && button.plant != null && i.plant.data.value > button.plant.data.value)
+			else if (i.plant != null && (button.plant == null || i.plant.data.value > button.plant.data.value))
 			{
 				button = i;
 			}

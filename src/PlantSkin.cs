@@ -104,7 +104,7 @@ public class PlantSkin : MonoBehaviour
         foreground.DOKill();
 
         background.DOColor(Color.white, 0.25f);
-        planter.DOColor(Color.white, 0.25f);
+        planter.DOColor(origin, 0.25f);
         highlight.DOColor(Color.white, 0.25f);
         foreground.DOColor(Color.white, 0.25f);
     }

@@ -48,6 +48,8 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
    if (quickButton == null)
    {
     isCanUp = true;
+    // No flower to poll for: polling started for an earlier one stops.
+    CancelInvoke("SetButtonValueState");
     upButtonState[0].SetActive(false);
     upButtonState[1].SetActive(true);
     needUpSunshine.text = "需种植新花";
@@ -99,6 +101,8 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
    if (quickButton == null)
    {
     isCanUp = true;
+    // No flower to poll for: polling started for an earlier one stops.
+    CancelInvoke("SetButtonValueState");
     upButtonState[0].SetActive(false);
     upButtonState[1].SetActive(true);
     needUpSunshine.text = "需种植新花";
@@ -129,8 +133,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
 
  void SetButtonValueState()
  {
-  // This uses the flower cached by the last refresh, so a null left there by the no-flower branch
-  // would throw here.
+  // This uses the flower cached by the last refresh; the no-flower branch stops this polling.
   double value = Main.bubbles / quickButton.GetUplevePrice();
 
   if (value >= 1)

@@ -26,6 +26,10 @@ public class SoundBase : MonoBehaviour
 	/// Hash codes of clips, or clip arrays, that are inside their lock period.
 	/// </summary>
 	HashSet<int> timeLock = new HashSet<int> ();
+	/// <summary>
+	/// The stop of the running booster period; a new period replaces it.
+	/// </summary>
+	Coroutine boosterStop;
 
 	// ========================== SOUNDS ==========================
 
@@ -115,7 +119,7 @@ public class SoundBase : MonoBehaviour
 	/// <summary>
 	/// Restarts the looping source, and a coroutine stops it after time seconds.
 	/// </summary>
-	public static void PlayBoosterFor(float time){ if(Instance.hasSound){ Instance.boosterFertilizerSource.Stop (); Instance.boosterFertilizerSource.loop = true; Instance.boosterFertilizerSource.Play (); Instance.StartCoroutine (Instance.StopBoosterAfter (time)); } }
+	public static void PlayBoosterFor(float time){ if(Instance.hasSound){ Instance.boosterFertilizerSource.Stop (); Instance.boosterFertilizerSource.loop = true; Instance.boosterFertilizerSource.Play (); if(Instance.boosterStop != null){ Instance.StopCoroutine (Instance.boosterStop); } Instance.boosterStop = Instance.StartCoroutine (Instance.StopBoosterAfter (time)); } }
 
 	public IEnumerator StopBoosterAfter(float time){ yield return new WaitForSeconds (time); Instance.boosterFertilizerSource.Stop (); }
 

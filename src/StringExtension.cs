@@ -6,7 +6,7 @@ static class StringExtension
     /// <summary>
     /// Index n means 1000^n. Beyond the last suffix, ToCurrency switches to scientific notation.
     /// </summary>
-    public static string[] formatting = new string[] {string.Empty, "K", "M", "G", "B", "T", "aa", "ab", "ac", "ad", "ae", "af", "ag", "ah", "ai", "aj", "ak", "al", "am"};
+    public static string[] formatting = new string[] {string.Empty, "K", "M", "B", "T", "aa", "ab", "ac", "ad", "ae", "af", "ag", "ah", "ai", "aj", "ak", "al", "am"};
 
     public static string ToCurrency(this double value)
     {

@@ -186,6 +186,34 @@ public class RedPacketTests : GameTest {
     }
 
     [Fact]
+    public void UnansweredAdAfterAPaidPackLeavesTheNextPackANewNonce() {
+        StartPlaying("hide_novice=1", "red_bag_alert=0", "ad_slots={\"get_bonus\":\"video\"}");
+        Run("send TestDataSimulation changebubbles 1000");
+        Plant();
+        Run("send PlantButton(Clone)#1 Buy");
+        Run("server no_answer [\"/app/ad\"]");
+        Run("send CashPacksBar ShowCashRewardPopup");
+        Run("wait 1");
+        Run("server no_answer []");
+        Run("send CashPacksBar ShowCashRewardPopup");
+        Run("wait 1");
+        JObject p = Player();
+        Assert.Equal(2, (int)p["bonus_id"]);
+        Assert.Equal(2, (int)p["bonus_nonce"]);
+    }
+
+    [Fact]
+    public void HiddenCashShowsTheCollectButtonsOfAnX2Packet() {
+        StartPlaying("hide_novice=1", "red_bag_alert=1", "hide_modules.cash=1");
+        Plant();
+        Run("send CashPacksBar ShowCashRewardPopup");
+        Run("send NewRewardCashPopup OpenRedCash");
+        string screen = Run("screen");
+        Assert.Contains("NewRewardCashPopup/popup/collect_0 [button]", screen);
+        Assert.DoesNotContain("collectx2", screen);
+    }
+
+    [Fact]
     public void RefusedOpeningOrUnansweredX2LeavesThePopupAsItWas() {
         StartPlaying("hide_novice=1", "red_bag_alert=1");
         Plant();

@@ -77,6 +77,26 @@ public class ScreensTests : GameTest {
     }
 
     [Fact]
+    public void GuideEndedAtTheFlowerStepStaysEndedAfterARestart() {
+        StartPlaying("free_speed_ab=1", "flower_full_lv_ab=2");
+        Run("send TestDataSimulation changebubbles 100000");
+        Run("send ShopButton");
+        Run("send PlantButton(Clone)#0 Buy");
+        Run("send QuickUpgradeGetSunshine QuickUpGetSun");
+        Run("send CashPacksBar ShowCashRewardPopup");
+        Run("send TopBar LevelUp");
+        Run("send LevelUpPopup CloseWindow");
+        Run("wait 3.5");
+        Run("send ShopButton");
+        Run("send PlantButton(Clone)#1 Buy");
+        Run("send Place0_1 OnMouseDown");
+        Run("send Place0_1 OnMouseUp");
+        Run("wait 3.5");
+        StartGame("free_speed_ab=1", "flower_full_lv_ab=2");
+        Assert.Equal("guide: step 9 (not novice), hands: ", Guide());
+    }
+
+    [Fact]
     public void GuideStepSurvivesARestart() {
         StartPlaying();
         Run("send QuickUpgradeGetSunshine QuickUpGetSun");

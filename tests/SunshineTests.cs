@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -42,10 +44,13 @@ public class SunshineTests : GameTest {
         Assert.Equal(new[] { 0 }, Record("flowers").Select(f => (int)f));
         Assert.Equal(1, (int)Record("cash_number"));
         Assert.Contains("shop,,", StatEvents("/pv"));
+
+        Run("send TestDataSimulation changebubbles 1000000000000");
+        Assert.Contains("BubbleBar/label: 1.00T", Run("screen"));
     }
 
     [Fact]
-    public void ShopReopenedWhileSlidingAwayStaysOpenAndHighlightHidesRowsScrolledOut() {
+    public void ShopReopenedWhileSlidingAwayStaysOpenAndHighlightScrollsItsRowToTheTop() {
         StartPlaying();
         Run("send ShopButton");
         Run("send PlantListSection HideDeep");
@@ -56,8 +61,8 @@ public class SunshineTests : GameTest {
 
         Run("send PlantListSection Highlight 4");
         string screen = Run("screen");
-        Assert.DoesNotContain("PlantButton(Clone)#0/", screen);
-        Assert.Contains("PlantButton(Clone)#1/nameLabel: 雏菊", screen);
+        Assert.DoesNotContain("PlantButton(Clone)#3/", screen);
+        Assert.Contains("PlantButton(Clone)#4/nameLabel: 百合", screen);
     }
 
     [Fact]
@@ -183,6 +188,17 @@ public class SunshineTests : GameTest {
         Assert.Matches(@"FreeBoostersActivator2/lableBG/label: 00:00:0[1-4]", Run("screen"));
         Run("wait 4");
         Assert.Contains("FreeBoostersActivator2/lableBG/label: 免费加速", Run("screen"));
+
+        // The boost ended 70 s before this start: 30 s of a 100 s cooling are left.
+        Run("quit");
+        Thread.Sleep(500);
+        string file = Path.Combine(Data, "PlayerPrefs.json");
+        JObject prefs = JObject.Parse(File.ReadAllText(file));
+        prefs["strings"]["2SpeedGoldStates"] = "stateOfAccelerate";
+        prefs["strings"]["2BoosterExpiry"] = DateTime.UtcNow.AddSeconds(-70).ToBinary().ToString();
+        File.WriteAllText(file, prefs.ToString());
+        StartGame("speed_conf={\"speed_time\":1,\"colling_time\":100}");
+        Assert.Matches(@"FreeBoostersActivator2/lableBG/label: 00:00:[23]\d", Run("screen"));
     }
 
     [Fact]
