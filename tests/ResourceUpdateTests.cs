@@ -71,8 +71,8 @@ public class ResourceUpdateTests : GameTest {
         Assert.False(Directory.Exists(Cache(wrong)));
         Assert.Contains("getReasourData: null", Run("send UpdateResoureCenter getReasourData"));
         Assert.Empty(Popups());
-        // A failed update keeps its download view; only a good one removes it.
-        Assert.DoesNotContain("no object", Run("send DownView loadBegin"));
+        // A failed update keeps its download view (a good one removes it), and it starts no second download.
+        Assert.Contains("IsInvoking: False", Run("send DownView IsInvoking"));
 
         string corrupt = Path.Combine(Data, "corrupt.zip");
         File.WriteAllText(corrupt, "PK not a zip");
