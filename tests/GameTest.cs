@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 
 /// <summary>
@@ -54,6 +55,16 @@ public abstract class GameTest : IDisposable {
             }
         }
         return text.ToString();
+    }
+
+    /// <summary>Closes the game and sets strings in its saved PlayerPrefs, as time passing since would leave them.</summary>
+    protected void QuitAndSetSavedStrings(params (string key, string value)[] strings) {
+        Run("quit");
+        Thread.Sleep(500);
+        string file = Path.Combine(Data, "PlayerPrefs.json");
+        JObject prefs = JObject.Parse(File.ReadAllText(file));
+        foreach (var (key, value) in strings) prefs["strings"][key] = value;
+        File.WriteAllText(file, prefs.ToString());
     }
 
     /// <summary>The open popups, as `screen` lists them.</summary>

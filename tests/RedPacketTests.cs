@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -112,12 +110,7 @@ public class RedPacketTests : GameTest {
         Assert.Matches(Timed + @"00:5\d", Run("screen"));
 
         // The phone's clock has passed midnight since that countdown was set.
-        Run("quit");
-        Thread.Sleep(500);
-        string file = Path.Combine(Data, "PlayerPrefs.json");
-        JObject prefs = JObject.Parse(File.ReadAllText(file));
-        prefs["strings"]["saveTime"] = DateTime.Now.AddDays(-1).ToBinary().ToString();
-        File.WriteAllText(file, prefs.ToString());
+        QuitAndSetSavedStrings(("saveTime", DateTime.Now.AddDays(-1).ToBinary().ToString()));
         StartGame(settings);
         Run("wait 1");
         Assert.Contains(Timed + "可领取", Run("screen"));

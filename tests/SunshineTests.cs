@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -190,13 +188,7 @@ public class SunshineTests : GameTest {
         Assert.Contains("FreeBoostersActivator2/lableBG/label: 免费加速", Run("screen"));
 
         // The boost ended 70 s before this start: 30 s of a 100 s cooling are left.
-        Run("quit");
-        Thread.Sleep(500);
-        string file = Path.Combine(Data, "PlayerPrefs.json");
-        JObject prefs = JObject.Parse(File.ReadAllText(file));
-        prefs["strings"]["2SpeedGoldStates"] = "stateOfAccelerate";
-        prefs["strings"]["2BoosterExpiry"] = DateTime.UtcNow.AddSeconds(-70).ToBinary().ToString();
-        File.WriteAllText(file, prefs.ToString());
+        QuitAndSetSavedStrings(("2SpeedGoldStates", "stateOfAccelerate"), ("2BoosterExpiry", DateTime.UtcNow.AddSeconds(-70).ToBinary().ToString()));
         StartGame("speed_conf={\"speed_time\":1,\"colling_time\":100}");
         Assert.Matches(@"FreeBoostersActivator2/lableBG/label: 00:00:[23]\d", Run("screen"));
     }
