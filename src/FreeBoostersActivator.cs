@@ -62,10 +62,10 @@ public class FreeBoostersActivator : BoostersActivator
 
     public override void UpateTitleText()
     {
-       if (index == 1)
+       if (index == (int)BoosterType.SunshineX2)
        {
           nameLable.text = "阳光x" + GamePlay.goldBase;
-       }else if (index == 2)
+       }else if (index == (int)BoosterType.SpeedX2)
        {
           nameLable.text = "速度x" + GamePlay.speedBase;
        }
@@ -218,29 +218,29 @@ public class FreeBoostersActivator : BoostersActivator
           btnStates = SpeedGoldStates.stateOfAccelerate;
           NoviceGuidePopup.Instance.stopTip();
           // The guide's speed x2 step (8): the speed is got and the guide ends.
-          if (index == 2 && PlayerPrefs.GetInt("noviceGuideProgress") == 8)
+          if (index == (int)BoosterType.SpeedX2 && PlayerPrefs.GetInt("noviceGuideProgress") == 8)
           {
              NoviceGuidePopup.Instance.changeFingers_2(true);
              NoviceGuidePopup.Instance.beginProgressEnd();
           }
-          if (index == 1)
+          if (index == (int)BoosterType.SunshineX2)
           {
              // Type 0 logs a free use. Type 1, below, logs a tap made while cooling.
              FlowerStatEvent.LogStatEvent("index", "sun_double", "200",
                 ODI.StrToObj("type:" + 0));
           }
-          else if (index == 2)
+          else if (index == (int)BoosterType.SpeedX2)
           {
              FlowerStatEvent.LogStatEvent("index", "speed_double", "200",
                 ODI.StrToObj("type:" + 0));
           }
        } else if (btnStates == SpeedGoldStates.stateOfCooling)
        {
-          if (index == 1)
+          if (index == (int)BoosterType.SunshineX2)
           {
              FlowerStatEvent.LogStatEvent("index", "sun_double", "200",
                 ODI.StrToObj("type:" + 1));
-          }else if (index == 2)
+          }else if (index == (int)BoosterType.SpeedX2)
           {
              FlowerStatEvent.LogStatEvent("index", "speed_double", "200",
                 ODI.StrToObj("type:" + 1));

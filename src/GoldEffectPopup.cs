@@ -8,7 +8,7 @@ using DG.Tweening;
 public class GoldEffectPopup : Popup
 {
     public int bonusMax = 5;  //短视频红包总数
-    private int index = 1;
+    private int index = (int)BoosterType.SunshineX2;
 
     public static GoldEffectPopup Instance;
     public ProgressBar cashProgress;
@@ -32,8 +32,7 @@ public class GoldEffectPopup : Popup
         anchoredPosition = cashPackSrcRect.anchoredPosition;
         Instance = this;
         timeText.text = "00:00:00";
-        // Subscribes to the boost timer for the popup's whole lifetime; index 1 is the booster
-        // used here.
+        // Subscribes to the boost timer for the popup's whole lifetime.
         Main.boosters[index].timer.OnUpdate += OnTimerUpdate;
         Main.boosters[index].timer.OnComplete += OnTimerComplete;
         bonusCurr = Main.sunshineBonusCnt;   //短视频红包数

@@ -92,8 +92,8 @@ public class LevelUpPopup : Popup
 	{
 		if (Main.speed_radical_ab == 0)
 		{
-			// In mode 0, any active booster 1 or 2 blocks the forced ad.
-			if (Main.boosters[1].timer.isActive || Main.boosters[2].timer.isActive)
+			// In mode 0, any active booster blocks the forced ad.
+			if (Main.boosters[(int)BoosterType.SunshineX2].timer.isActive || Main.boosters[(int)BoosterType.SpeedX2].timer.isActive)
 			{
 				return false;
 			}
@@ -103,7 +103,7 @@ public class LevelUpPopup : Popup
 		{
 			// In mode 1, only a booster running for exactly the configured speed_time blocks the
 			// forced ad; other active boosters do not.
-			if ((Main.boosters[1].timer.isActive && Main.boosters[1].timer.setTimeSpan.TotalSeconds == (double)Main.speed_conf.speed_time) || (Main.boosters[2].timer.isActive && Main.boosters[2].timer.setTimeSpan.TotalSeconds == (double)Main.speed_conf.speed_time))
+			if ((Main.boosters[(int)BoosterType.SunshineX2].timer.isActive && Main.boosters[(int)BoosterType.SunshineX2].timer.setTimeSpan.TotalSeconds == (double)Main.speed_conf.speed_time) || (Main.boosters[(int)BoosterType.SpeedX2].timer.isActive && Main.boosters[(int)BoosterType.SpeedX2].timer.setTimeSpan.TotalSeconds == (double)Main.speed_conf.speed_time))
 			{
 				return false;
 			}
