@@ -103,7 +103,7 @@ public class FullLevelRedEnvrlopeCenter : MonoBehaviour
     }
     public void ShowADgetredCash()
     {
-        FlowerConnect.ShowAD("video", "flower_full", new CallSendMsgEventHandler(OnShowAD));
+        FlowerConnect.ShowAD("video", "flower_full", OnShowAD);
     }
     public void OnShowAD(GameDataInfo info)
     {

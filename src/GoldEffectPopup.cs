@@ -92,11 +92,11 @@ public class GoldEffectPopup : Popup
         if (Main.boosters[index].timer.isActive == true)
         {
             // The displayed minutes double while a boost is already active.
-            timeText = (int)GamePlay.goldDuration / 60 * 2;
+            timeText = GamePlay.goldDuration / 60 * 2;
         }
         else
         {
-            timeText = (int)GamePlay.goldDuration / 60;
+            timeText = GamePlay.goldDuration / 60;
         }
         return "超级加速" + timeText + "分钟";
     }

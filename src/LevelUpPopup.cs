@@ -30,20 +30,20 @@ public class LevelUpPopup : Popup
 		double quickUpMaxPriceButton = List.Instance.plants.GetQuickUpMaxPriceButton();
 		if (quickUpMaxPriceButton != 0.0)
 		{
-			if (Main.oneSecondBubbles * (double)GamePlay.shinelack > quickUpMaxPriceButton)
+			if (Main.oneSecondBubbles * GamePlay.shinelack > quickUpMaxPriceButton)
 			{
-				earnings = Main.oneSecondBubbles * (double)GamePlay.shinelack;
+				earnings = Main.oneSecondBubbles * GamePlay.shinelack;
 			}
 			else
 			{
 				// When the quick-up price is higher than the bubble-based reward, pay 2.2 times
 				// that price instead; e.g. price 1000 gives earnings of about 2200.
-				earnings = quickUpMaxPriceButton * 2.0 * 1.1000000238418579;
+				earnings = quickUpMaxPriceButton * 2.0 * 1.1f;
 			}
 		}
 		else
 		{
-			earnings = Main.oneSecondBubbles * (double)GamePlay.shinelack;
+			earnings = Main.oneSecondBubbles * GamePlay.shinelack;
 		}
 		labels.text = "恭喜获得奖励" + earnings.ToCurrency() + "阳光";
 		base.Show();
@@ -78,7 +78,7 @@ public class LevelUpPopup : Popup
 		{
 			FlowerConnect.ShowAD(info.ad_type, info.ad_slot, delegate
 			{
-				if ((Main.level <= 20 && (Main.level == 5 || Main.level == 10 || Main.level == 15 || Main.level == 20)) ? true : false)
+				if (Main.level <= 20 && (Main.level == 5 || Main.level == 10 || Main.level == 15 || Main.level == 20))
 				{
 					List.Instance.ShowPlants();
 					Invoke("inspect", 0.75f);
@@ -103,7 +103,7 @@ public class LevelUpPopup : Popup
 		{
 			// In mode 1, only a booster running for exactly the configured speed_time blocks the
 			// forced ad; other active boosters do not.
-			if ((Main.boosters[(int)BoosterType.SunshineX2].timer.isActive && Main.boosters[(int)BoosterType.SunshineX2].timer.setTimeSpan.TotalSeconds == (double)Main.speed_conf.speed_time) || (Main.boosters[(int)BoosterType.SpeedX2].timer.isActive && Main.boosters[(int)BoosterType.SpeedX2].timer.setTimeSpan.TotalSeconds == (double)Main.speed_conf.speed_time))
+			if ((Main.boosters[(int)BoosterType.SunshineX2].timer.isActive && Main.boosters[(int)BoosterType.SunshineX2].timer.setTimeSpan.TotalSeconds == Main.speed_conf.speed_time) || (Main.boosters[(int)BoosterType.SpeedX2].timer.isActive && Main.boosters[(int)BoosterType.SpeedX2].timer.setTimeSpan.TotalSeconds == Main.speed_conf.speed_time))
 			{
 				return false;
 			}
@@ -114,11 +114,9 @@ public class LevelUpPopup : Popup
 
 	private bool getVideoEndStates()
 	{
-		DateTime now = DateTime.Now;
-		DateTime videoPlaybackTime = Main.videoPlaybackTime;
 		// A forced ad is allowed only once at least 30 seconds have passed since the last video
 		// playback.
-		if ((now - videoPlaybackTime).TotalSeconds >= 30.0)
+		if ((DateTime.Now - Main.videoPlaybackTime).TotalSeconds >= 30.0)
 		{
 			return true;
 		}
@@ -167,7 +165,7 @@ public class LevelUpPopup : Popup
 		}
 		// Only levels 5, 10, 15 and 20 reopen the plant list, then re-show it after 0.75 s if its
 		// object still exists.
-		if ((Main.level <= 20 && (Main.level == 5 || Main.level == 10 || Main.level == 15 || Main.level == 20)) ? true : false)
+		if (Main.level <= 20 && (Main.level == 5 || Main.level == 10 || Main.level == 15 || Main.level == 20))
 		{
 			List.Instance.ShowPlants();
 			Invoke("inspect", 0.75f);
@@ -185,7 +183,7 @@ public class LevelUpPopup : Popup
 
 	private void inspect()
 	{
-		if ((bool)List.Instance.plants.gameObject)
+		if (List.Instance.plants.gameObject)
 		{
 			List.Instance.ShowPlants();
 		}

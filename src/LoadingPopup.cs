@@ -29,7 +29,7 @@ public class LoadingPopup : MonoBehaviour
 	public virtual void ShowForWaitTime(int time = 3)
 	{
 		this.Show();
-		base.Invoke("Hide", (float)time);
+		base.Invoke("Hide", time);
 	}
 
 	public void Hide()

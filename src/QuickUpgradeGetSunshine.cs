@@ -138,7 +138,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
 
   if (value >= 1)
   {
-   fill.fillAmount = (float)1;
+   fill.fillAmount = 1;
    press.text = "下次升级进度" + 100 + "%";
    isCanUp = true;
    isCanTip = true;

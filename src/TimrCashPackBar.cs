@@ -67,7 +67,7 @@ public class TimrCashPackBar : MonoBehaviour
             {
                 return;
             }
-            if ((bool)timeCashNumberLabel)
+            if (timeCashNumberLabel)
             {
                 if (timeCashTimer.isActive)
                 {
@@ -106,7 +106,7 @@ public class TimrCashPackBar : MonoBehaviour
             }
             else
             {
-                FlowerConnect.SendGetCashPack((CallSendMsgEventHandler)OnGetCashPack, 1);
+                FlowerConnect.SendGetCashPack(OnGetCashPack, 1);
             }
         }
         // The statistic and click sound run on every tap, even when nothing can be claimed.
@@ -120,7 +120,7 @@ public class TimrCashPackBar : MonoBehaviour
         // the reward shows at once.
         if (info.ad_show == 1 && info.ad_slot == "get_bonus_countdown")
         {
-            FlowerConnect.ShowAD("video", "get_bonus_countdown",(CallSendMsgEventHandler)delegate (GameDataInfo a)
+            FlowerConnect.ShowAD("video", "get_bonus_countdown",delegate (GameDataInfo a)
             {
                 Main.incentiveVideoType = 1;
                 Debug.Log("强制看红包广告");
