@@ -25,12 +25,6 @@ public class MapPopup : Popup
 		this.Hide();
 		SoundBase.PlayOneShot(SoundBase.Instance.click);
 		// The extra field is one string such as "level:3,flower:12", passed through ODI.StrToObj.
-		FlowerStatEvent.LogStatEvent("map", "close", "200", ODI.StrToObj(string.Concat(new object[]
-		{
-			"level:",
-			Main.level,
-			",flower:",
-			Main.GetPlantCount()
-		})), null);
+		FlowerStatEvent.LogStatEvent("map", "close", "200", ODI.StrToObj("level:" + Main.level + ",flower:" + Main.GetPlantCount()), null);
 	}
 }

@@ -49,21 +49,21 @@ public class NewRewardCashPopup : Popup
 		this.cashUIView.SetActive(false);
 		this.goldUIView.SetActive(false);
 		this.openUIView.SetActive(false);
-		this.collect[0].gameObject.SetActive(false);
-		this.collectx2[0].gameObject.SetActive(false);
-		this.collect[1].gameObject.SetActive(false);
-		this.collectx2[1].gameObject.SetActive(false);
+		this.collect[0].SetActive(false);
+		this.collectx2[0].SetActive(false);
+		this.collect[1].SetActive(false);
+		this.collectx2[1].SetActive(false);
 		// A positive bonus_half shows only the x2 buttons; otherwise only the plain collect
 		// buttons show.
 		if (gdinfo.bonus_half > 0.0)
 		{
-			this.collectx2[0].gameObject.SetActive(true);
-			this.collectx2[1].gameObject.SetActive(true);
+			this.collectx2[0].SetActive(true);
+			this.collectx2[1].SetActive(true);
 		}
 		else
 		{
-			this.collect[0].gameObject.SetActive(true);
-			this.collect[1].gameObject.SetActive(true);
+			this.collect[0].SetActive(true);
+			this.collect[1].SetActive(true);
 		}
 		// When cash is hidden the x2 buttons stay off even if bonus_half is positive, and the plain
 		// collect buttons show in their place.
@@ -79,7 +79,7 @@ public class NewRewardCashPopup : Popup
 			this.cashUIView.SetActive(true);
 			this.cashLabels.text = this.earnings.ToString();
 			this.totalCashLabels.text = "余额：" + Main.cash + "元";
-			FlowerConnect.ShowAD("pic", "bonus_cash", new CallSendMsgEventHandler(this.OnShowADBanner), new CallSendMsgEventHandler(this.OnServerAD));
+			FlowerConnect.ShowAD("pic", "bonus_cash", this.OnShowADBanner, this.OnServerAD);
 			FlowerStatEvent.LogStatPageEvent("reward_money", null);
 		}
 		else
@@ -91,22 +91,22 @@ public class NewRewardCashPopup : Popup
 			// income product of 80 gives 220.
 			if (quickUpMaxPriceButton != 0.0)
 			{
-				if (Main.oneSecondBubbles * (double)GamePlay.shinelack > quickUpMaxPriceButton)
+				if (Main.oneSecondBubbles * GamePlay.shinelack > quickUpMaxPriceButton)
 				{
-					this.earnings = Main.oneSecondBubbles * (double)GamePlay.shinelack;
+					this.earnings = Main.oneSecondBubbles * GamePlay.shinelack;
 				}
 				else
 				{
-					this.earnings = quickUpMaxPriceButton * 2.0 * 1.1000000238418579;
+					this.earnings = quickUpMaxPriceButton * 2.0 * 1.1f;
 				}
 			}
 			else
 			{
-				this.earnings = Main.oneSecondBubbles * (double)GamePlay.shinelack;
+				this.earnings = Main.oneSecondBubbles * GamePlay.shinelack;
 			}
 			this.goldUIView.SetActive(true);
 			this.labels.text = "恭喜获得" + this.earnings.ToCurrency() + "阳光奖励";
-			FlowerConnect.ShowAD("pic", "bonus_sunshine", new CallSendMsgEventHandler(this.OnShowADBanner), new CallSendMsgEventHandler(this.OnServerAD));
+			FlowerConnect.ShowAD("pic", "bonus_sunshine", this.OnShowADBanner, this.OnServerAD);
 			FlowerStatEvent.LogStatPageEvent("reward_hongbao", null);
 		}
 	}
@@ -144,11 +144,11 @@ public class NewRewardCashPopup : Popup
 	{
 		if (this.bonusType == 1)
 		{
-			FlowerConnect.ShowAD("video", "cashx2", new CallSendMsgEventHandler(this.OnShowAD), null);
+			FlowerConnect.ShowAD("video", "cashx2", this.OnShowAD, null);
 		}
 		else
 		{
-			FlowerConnect.ShowAD("video", "countdown_sunshinex2", new CallSendMsgEventHandler(this.OnShowAD), null);
+			FlowerConnect.ShowAD("video", "countdown_sunshinex2", this.OnShowAD, null);
 		}
 	}
 
@@ -158,7 +158,7 @@ public class NewRewardCashPopup : Popup
 		// otherwise nothing happens and the popup stays open.
 		if (info.ad_valid == 1)
 		{
-			FlowerConnect.SendGetCashPackX2(info, new CallSendMsgEventHandler(this.OnGetCashPackX2));
+			FlowerConnect.SendGetCashPackX2(info, this.OnGetCashPackX2);
 		}
 	}
 
@@ -176,18 +176,18 @@ public class NewRewardCashPopup : Popup
 				double quickUpMaxPriceButton = List.Instance.plants.GetQuickUpMaxPriceButton();
 				if (quickUpMaxPriceButton != 0.0)
 				{
-					if (Main.oneSecondBubbles * (double)GamePlay.shinelack > quickUpMaxPriceButton)
+					if (Main.oneSecondBubbles * GamePlay.shinelack > quickUpMaxPriceButton)
 					{
-						this.earnings = Main.oneSecondBubbles * (double)GamePlay.shinelack;
+						this.earnings = Main.oneSecondBubbles * GamePlay.shinelack;
 					}
 					else
 					{
-						this.earnings = quickUpMaxPriceButton * 2.0 * 1.1000000238418579;
+						this.earnings = quickUpMaxPriceButton * 2.0 * 1.1f;
 					}
 				}
 				else
 				{
-					this.earnings = Main.oneSecondBubbles * (double)GamePlay.shinelack;
+					this.earnings = Main.oneSecondBubbles * GamePlay.shinelack;
 				}
 			}
 			else
@@ -216,25 +216,13 @@ public class NewRewardCashPopup : Popup
 				Main.cash = this.gameDataInfo.money;
 			}
 			BubbleBar.Instance.AddImmediatelyCash(this.earnings);
-			FlowerStatEvent.LogStatEvent("reward_money", "close", "200", ODI.StrToObj(string.Concat(new object[]
-			{
-				"balance:",
-				Main.cash,
-				",profit:",
-				this.earnings
-			})), null);
+			FlowerStatEvent.LogStatEvent("reward_money", "close", "200", ODI.StrToObj("balance:" + Main.cash + ",profit:" + this.earnings), null);
 		}
 		else
 		{
 			Main.bubbles += this.earnings;
 			BubbleBar.Instance.AddImmediately(this.earnings);
-			FlowerStatEvent.LogStatEvent("reward_sun", "close", "200", ODI.StrToObj(string.Concat(new object[]
-			{
-				"sun:",
-				Main.bubbles,
-				",profit:",
-				this.earnings
-			})), null);
+			FlowerStatEvent.LogStatEvent("reward_sun", "close", "200", ODI.StrToObj("sun:" + Main.bubbles + ",profit:" + this.earnings), null);
 		}
 		SoundBase.PlayOneShot(SoundBase.Instance.collect);
 	}
@@ -243,11 +231,11 @@ public class NewRewardCashPopup : Popup
 	{
 		if (Main.redType == 0)
 		{
-			FlowerConnect.GetCashVideo(new CallSendMsgEventHandler(this.OnGetCashVideo), 0);
+			FlowerConnect.GetCashVideo(this.OnGetCashVideo, 0);
 		}
 		else
 		{
-			FlowerConnect.GetCashVideo(new CallSendMsgEventHandler(this.OnGetCashVideo), 1);
+			FlowerConnect.GetCashVideo(this.OnGetCashVideo, 1);
 		}
 		FlowerStatEvent.LogStatEvent("hongbao", "get", "200", null, null);
 		SoundBase.PlayOneShot(SoundBase.Instance.click, 0.2f);
@@ -263,13 +251,7 @@ public class NewRewardCashPopup : Popup
 				Main.cash = this.gameDataInfo.money;
 			}
 			BubbleBar.Instance.AddImmediatelyCash(this.earnings);
-			FlowerStatEvent.LogStatEvent("reward_money", "video", "200", ODI.StrToObj(string.Concat(new object[]
-			{
-				"balance:",
-				Main.cash,
-				",profit:",
-				this.earnings
-			})), null);
+			FlowerStatEvent.LogStatEvent("reward_money", "video", "200", ODI.StrToObj("balance:" + Main.cash + ",profit:" + this.earnings), null);
 		}
 		else
 		{
@@ -277,13 +259,7 @@ public class NewRewardCashPopup : Popup
 			// undoubled earnings.
 			Main.bubbles += this.earnings * 2.0;
 			BubbleBar.Instance.AddImmediately(this.earnings * 2.0);
-			FlowerStatEvent.LogStatEvent("reward_sun", "video", "200", ODI.StrToObj(string.Concat(new object[]
-			{
-				"sun:",
-				Main.bubbles,
-				",profit:",
-				this.earnings
-			})), null);
+			FlowerStatEvent.LogStatEvent("reward_sun", "video", "200", ODI.StrToObj("sun:" + Main.bubbles + ",profit:" + this.earnings), null);
 		}
 		SoundBase.PlayOneShot(SoundBase.Instance.collect);
 	}
@@ -335,21 +311,21 @@ public class NewRewardCashPopup : Popup
 			{
 				if (Main.redType == 0)
 				{
-					FlowerConnect.SendGetCashPack(new CallSendMsgEventHandler(this.OnGetCashPack1), 0);
+					FlowerConnect.SendGetCashPack(this.OnGetCashPack1, 0);
 				}
 				else
 				{
-					FlowerConnect.SendGetCashPack(new CallSendMsgEventHandler(this.OnGetCashPack1), 1);
+					FlowerConnect.SendGetCashPack(this.OnGetCashPack1, 1);
 				}
 			}, null);
 		}
 		else if (Main.redType == 0)
 		{
-			FlowerConnect.SendGetCashPack(new CallSendMsgEventHandler(this.OnGetCashPack1), 0);
+			FlowerConnect.SendGetCashPack(this.OnGetCashPack1, 0);
 		}
 		else
 		{
-			FlowerConnect.SendGetCashPack(new CallSendMsgEventHandler(this.OnGetCashPack1), 1);
+			FlowerConnect.SendGetCashPack(this.OnGetCashPack1, 1);
 		}
 	}
 
