@@ -187,7 +187,6 @@ public class ADMobGDT : MonoBehaviour
         /// </summary>
         public void OnError(AdError error)
         {
-            int code = error.GetErrorCode();
             string msg = error.GetErrorMsg();
             string toastMsg = "OnError" + msg;
             ToastHelper.ShowToast(toastMsg);

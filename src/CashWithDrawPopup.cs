@@ -287,7 +287,6 @@ public class CashWithDrawPopup : Popup
         // data is already cached.
         FlowerConnect.SendDrawCashInfo(OnDrawCashInfo);
         CheckQuota();
-        ODI.StrToObj("balance:" + Main.cash);
         FlowerStatEvent.LogStatEvent("index", "balance", "200", ODI.StrToObj("balance:" + Main.cash), null);
         FlowerStatEvent.LogStatPageEvent("wallet");
     }

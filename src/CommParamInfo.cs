@@ -69,8 +69,6 @@ public class CommParamInfo
         this.oaid = "";
         this.idfa = "";
 
-        this.scene = "50000";
-
         // Channel, longitude and latitude are stored as their ToString text, not as numbers.
         this.sc = SystemTool.getChannel().ToString();
         this.longitude = SystemTool.getLongitude().ToString();

@@ -129,9 +129,8 @@ public static class FlowerConnect{
     public static void SendAppVersion() {
         TopBar.Instance.ShowDebugLog("SendAppVersion : /app/version\n");
         string model = "/app/version";
-        GameDataInfo gameInfo = null;
         TopBar.Instance.ShowDebugLog("SendAppVersion2 : /app/version\n");
-        SendMsg<GameDataInfo>(RequestType.GET, model, gameInfo, OnAppVersion);
+        SendMsg<GameDataInfo>(RequestType.GET, model, null, OnAppVersion);
         TopBar.Instance.ShowDebugLog("SendAppVersion3 : /app/version\n");
 
     }
@@ -788,8 +787,7 @@ public static class FlowerConnect{
 
     public static void GetDownUrlInfo() {
         string model = "/common/update_source";
-        GameDataInfo gameInfo = null;
-        SendMsg<GameDataInfo>(RequestType.GET, model, gameInfo, OnGetDownUrlInfo);
+        SendMsg<GameDataInfo>(RequestType.GET, model, null, OnGetDownUrlInfo);
     }
 
     /// <summary>
@@ -806,9 +804,8 @@ public static class FlowerConnect{
     /// 发送申请现金信息
     /// </summary>
     public static void SendDrawCashInfo(CallSendMsgEventHandler callFun) {
-        GameDataInfo info = null;
         string model = "/member/withdraw";
-        SendMsg<GameDataInfo>(RequestType.GET, model, info, OnDrawCashInfo);
+        SendMsg<GameDataInfo>(RequestType.GET, model, null, OnDrawCashInfo);
         sendCallFun["SendDrawCashInfo"] = callFun;
     }
 
@@ -880,9 +877,8 @@ public static class FlowerConnect{
     /// 发送现金进度
     /// </summary>
     public static void SendDrawCashProgress(CallSendMsgEventHandler callFun) {
-        GameDataInfo info = null;
         string model = "/member/withdraw/result";
-        SendMsg<GameDataInfo>(RequestType.GET, model, info, OnDrawCashProgress);
+        SendMsg<GameDataInfo>(RequestType.GET, model, null, OnDrawCashProgress);
         sendCallFun["SendDrawCashProgress"] = callFun;
     }
 

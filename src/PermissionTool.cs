@@ -23,7 +23,7 @@ public class PermissionTool : MonoBehaviour
             if (_Instance == null)
             {
                 GameObject go = new GameObject("PermissionTool");
-                    _Instance = go.AddComponent<PermissionTool>().GetComponent<PermissionTool>();
+                    _Instance = go.AddComponent<PermissionTool>();
 
             }
             return _Instance;
@@ -75,8 +75,7 @@ public class PermissionTool : MonoBehaviour
     /// </summary>
     IEnumerator StartQuestPermission(CallDictEventHandler call)
     {
-        string s = "";
-        s= strs[0];
+        string s = strs[0];
         if (!Permission.HasUserAuthorizedPermission(s))
         {
             Permission.RequestUserPermission(s);

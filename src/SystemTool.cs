@@ -65,8 +65,7 @@ public class SystemTool
     /// <returns></returns>
     public static long getTimes(DateTime _time)
     {
-        long result = Convert.ToInt64((_time - SystemTool.starTime).TotalSeconds);
-        return result;
+        return Convert.ToInt64((_time - SystemTool.starTime).TotalSeconds);
     }
     public static long getNowTimes()
     {
@@ -241,8 +240,7 @@ public class SystemTool
     public static string getDeviceID()
     {
         if (getOAIDTool() == null) return "";
-        string s = oaidTool.CallStatic<string>("getDeviceID");
-        return s;
+        return oaidTool.CallStatic<string>("getDeviceID");
     }
     public static void callAndShowToast(string message, int duration)
     {
@@ -259,8 +257,7 @@ public class SystemTool
         {
             commonTool = new AndroidJavaClass("com.tool.CommonTools");
         }
-        string UUID =  commonTool.CallStatic<string>("getUUID");
-        return UUID;
+        return commonTool.CallStatic<string>("getUUID");
     }
 
     public static void sendUidMessage(int uid)
