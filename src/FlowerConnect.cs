@@ -278,12 +278,12 @@ public static class FlowerConnect{
     /// <param name="flowerID">花的ID</param>
     public static void SendPlantFlower(int flowerID, int level, CallSendMsgEventHandler callFun) {
         string model = "/member/flower";
-        Dictionary<string, object> gameInfo = new Dictionary<string, object>();
-        gameInfo["flower_id"] = flowerID;
-        gameInfo["level"] = level;
-        gameInfo["online_time"] = Main.Instance.getOnLineTime();
+        Dictionary<string, object> param = new Dictionary<string, object>();
+        param["flower_id"] = flowerID;
+        param["level"] = level;
+        param["online_time"] = Main.Instance.getOnLineTime();
 
-        SendMsg<Dictionary<string, object>>(RequestType.POST, model, gameInfo, OnPlantFlower);
+        SendMsg<Dictionary<string, object>>(RequestType.POST, model, param, OnPlantFlower);
         sendCallFun["SendPlantFlower"] = callFun;
     }
 
@@ -309,23 +309,23 @@ public static class FlowerConnect{
     /// 更新游戏信息
     /// </summary>
     public static void SendUpdateGameInfo(CallSendMsgEventHandler callFun) {
-        GameDataInfo gameInfo = new GameDataInfo();
-        gameInfo.sunshine = Main.bubbles;
-        gameInfo.level = Main.level;
-        gameInfo.land_number = Main.floors;
-        gameInfo.online_time = Main.Instance.getOnLineTime();
+        GameDataInfo info = new GameDataInfo();
+        info.sunshine = Main.bubbles;
+        info.level = Main.level;
+        info.land_number = Main.floors;
+        info.online_time = Main.Instance.getOnLineTime();
 
-        Dictionary<string, object> param = GetTypeInfoForDict<GameDataInfo>(gameInfo, new string[] { "sunshine", "level", "land_number", "online_time" });
+        Dictionary<string, object> param = GetTypeInfoForDict<GameDataInfo>(info, new string[] { "sunshine", "level", "land_number", "online_time" });
 
         string logstr = "";
         logstr += "game info: \n";
-        logstr += "sunshine: " + gameInfo.sunshine + "\n";
-        logstr += "level: " + gameInfo.level + "\n";
-        logstr += "land_number: " + gameInfo.land_number + "\n";
-        logstr += "online_time: " + gameInfo.online_time + "\n";
+        logstr += "sunshine: " + info.sunshine + "\n";
+        logstr += "level: " + info.level + "\n";
+        logstr += "land_number: " + info.land_number + "\n";
+        logstr += "online_time: " + info.online_time + "\n";
         Debug.Log(logstr);
 
-        Debug.Log(gameInfo.sunshine);
+        Debug.Log(info.sunshine);
         string model = "/member/game";
         SendMsg<Dictionary<string, object>>(RequestType.POST, model, param, OnUpdateGameInfo);
         sendCallFun["SendUpdateGameInfo"] = callFun;
@@ -999,7 +999,7 @@ public static class FlowerConnect{
     /// <summary>
     /// 发送http请求消息
     /// </summary>
-    public static void SendMsg<T>(RequestType reqType, string model, T gameInfo, CallEventHandler call) {
+    public static void SendMsg<T>(RequestType reqType, string model, T body, CallEventHandler call) {
         string url = REQUEST_RUL_PATH;
         string reqstr = reqType == RequestType.GET ? "GET" : "POST";
 
@@ -1019,8 +1019,8 @@ public static class FlowerConnect{
         }
         commParam.uuid = uuid;
 
-        if (gameInfo != null) {
-            string str = GetMsgPackForBase64String<T>(gameInfo);
+        if (body != null) {
+            string str = GetMsgPackForBase64String<T>(body);
             commParam.text = Slat.SlatEncrypt(str, 6);
             Debug.Log(str);
             Debug.Log(commParam.text);
@@ -1052,7 +1052,7 @@ public static class FlowerConnect{
     /// <summary>
     /// 发送http请求消息用于事件统计
     /// </summary>
-    public static void SendMsgForStatEvent(RequestType reqType, string model, Dictionary<string, string> gameInfo, CallEventHandler call) {
+    public static void SendMsgForStatEvent(RequestType reqType, string model, Dictionary<string, string> eventParams, CallEventHandler call) {
         string url = REQUEST_EVENT_RUL_PATH;
         string reqstr = reqType == RequestType.GET ? "GET" : "POST";
 
@@ -1074,8 +1074,8 @@ public static class FlowerConnect{
         commParam.sig = null;
 
         Dictionary<string, string> paraminfo = GetTypeInfoForDictString<CommParamInfo>(commParam);
-        if (gameInfo != null) {
-            paraminfo = DictTools.Merge(paraminfo, gameInfo);
+        if (eventParams != null) {
+            paraminfo = DictTools.Merge(paraminfo, eventParams);
         }
 
         string sigstr = SigCheck.MakeSource(reqstr, model, paraminfo, FlowerConnect.authkey, FlowerConnect.secret);

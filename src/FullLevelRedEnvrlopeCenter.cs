@@ -114,8 +114,8 @@ public class FullLevelRedEnvrlopeCenter : MonoBehaviour
     }
     public void SendGetFlowerCashPack()
     {
-        int[] toCounts = new int[1] { fullCashTimer.index };
-        FlowerConnect.SendGetFlowerCashPack(OnGetCashPack, toCounts);
+        int[] flowerIDs = new int[1] { fullCashTimer.index };
+        FlowerConnect.SendGetFlowerCashPack(OnGetCashPack, flowerIDs);
         SoundBase.PlayOneShot(SoundBase.Instance.click);
     }
     public void OnGetCashPack(GameDataInfo info)

@@ -87,18 +87,18 @@ public class GoldEffectPopup : Popup
 
     string GetTimeText()
     {
-        int timeText;
+        int minutes;
 
         if (Main.boosters[index].timer.isActive == true)
         {
             // The displayed minutes double while a boost is already active.
-            timeText = GamePlay.goldDuration / 60 * 2;
+            minutes = GamePlay.goldDuration / 60 * 2;
         }
         else
         {
-            timeText = GamePlay.goldDuration / 60;
+            minutes = GamePlay.goldDuration / 60;
         }
-        return "超级加速" + timeText + "分钟";
+        return "超级加速" + minutes + "分钟";
     }
 
     public void Check()

@@ -467,22 +467,22 @@ public class NoviceGuidePopup : Popup
         if(!plants.activeSelf){
             return;
         }
-        int index = 0;
+        int plantCount = 0;
         for(int j = 0; j < Main.floors; j++) {
             for (int i = 0; i < 4; i++) {
                 if (FloorBase.Instance.floors[j].places[i].HavePlant()) {
-                    index += 1;
+                    plantCount += 1;
                 }
             }
         }
-        Debug.Log("植物数量"+index);
+        Debug.Log("植物数量"+plantCount);
         //有未解锁的地块弹出提示
-         if (FloorBase.Instance.floors[Main.floors-1].floorLock.label.text == "解锁4块空地" && index >= (Main.floors-1)*4) {
+         if (FloorBase.Instance.floors[Main.floors-1].floorLock.label.text == "解锁4块空地" && plantCount >= (Main.floors-1)*4) {
             clickEffct[11].transform.localPosition = new Vector3(clickEffct[11].transform.localPosition.x,4.63f+3.03f*(Main.floors -3),clickEffct[11].transform.localPosition.z) ;
             clickEffct[11].SetActive(true);   
             List.Instance.ShowPlus("需解锁更多土地");
             FloorBase.Instance.ToGuideTIP();
-        } else if (Main.level< FloorBase.Instance.floors[Main.floors-1].floorLock.levelReq && index >= (Main.floors-1)*4) {
+        } else if (Main.level< FloorBase.Instance.floors[Main.floors-1].floorLock.levelReq && plantCount >= (Main.floors-1)*4) {
             clickEffct[11].transform.localPosition = new Vector3(clickEffct[11].transform.localPosition.x,4.63f+3.03f*(Main.floors -3),clickEffct[11].transform.localPosition.z) ;
             clickEffct[11].SetActive(true);   
             List.Instance.ShowPlus("账号需达到"+ FloorBase.Instance.floors[Main.floors-1].floorLock.levelReq+"级并解锁更多土地");
@@ -496,17 +496,17 @@ public class NoviceGuidePopup : Popup
     }
 
     public void levelTip(){
-        int index = 0;
+        int plantCount = 0;
         for(int j = 0; j < Main.floors; j++) {
             for (int i = 0; i < 4; i++) {
                 if (FloorBase.Instance.floors[j].places[i].HavePlant()) {
-                    index += 1;
+                    plantCount += 1;
                 }
             }
         }
-        if (FloorBase.Instance.floors[Main.floors-1].floorLock.label.text == "解锁4块空地" && index >= (Main.floors-1)*4) {
+        if (FloorBase.Instance.floors[Main.floors-1].floorLock.label.text == "解锁4块空地" && plantCount >= (Main.floors-1)*4) {
             List.Instance.ShowPlus("需解锁更多土地");  
-        } else if (Main.level< FloorBase.Instance.floors[Main.floors-1].floorLock.levelReq && index >= (Main.floors-1)*4) {
+        } else if (Main.level< FloorBase.Instance.floors[Main.floors-1].floorLock.levelReq && plantCount >= (Main.floors-1)*4) {
             List.Instance.ShowPlus("账号需达到"+ FloorBase.Instance.floors[Main.floors-1].floorLock.levelReq+"级并解锁更多土地");   
         } 
     }

@@ -67,10 +67,10 @@ public class PlantListSection : ListSection
 		for (int j = 0; j < GamePlay.Instance.plantInfos.Count; j++)
 		{
 
-			var rectTransform = Instantiate(plantButton_prefab, scrollRect.content).GetComponent<PlantButton>();
-			rectTransform.info = GamePlay.Instance.plantInfos[j];
+			var button = Instantiate(plantButton_prefab, scrollRect.content).GetComponent<PlantButton>();
+			button.info = GamePlay.Instance.plantInfos[j];
 			// Rows step down by deltaY; row 2 sits at -7.5 + 2 * -150 = -307.5.
-			rectTransform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, originY + k * deltaY);
+			button.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, originY + k * deltaY);
 			k++;
 		}
 		checkButtons = new List<CheckButton>(section.GetComponentsInChildren<CheckButton>(true));
@@ -81,22 +81,22 @@ public class PlantListSection : ListSection
 
 	public void Highlight(int index)
 	{
-		int num = 0;
+		int row = 0;
 		while (true)
 		{
-			if (num >= checkButtons.Count)
+			if (row >= checkButtons.Count)
 			{
 				return;
 			}
-			if (((PlantButton)checkButtons[num]).index == index)
+			if (((PlantButton)checkButtons[row]).index == index)
 			{
 				break;
 			}
-			num++;
+			row++;
 		}
 		// With 4 rows the height is 610, so row 2 scrolls to 1 - 300/600 = 0.5.
-		scrollRect.DOVerticalNormalizedPos(1f - -deltaY * num / (scrollRect.content.sizeDelta.y - 10), 0.25f);
-		((PlantButton)checkButtons[num]).Highlight();
+		scrollRect.DOVerticalNormalizedPos(1f - -deltaY * row / (scrollRect.content.sizeDelta.y - 10), 0.25f);
+		((PlantButton)checkButtons[row]).Highlight();
 	}
 
 	public override void Check()
@@ -211,19 +211,19 @@ public class PlantListSection : ListSection
 
 	public void GetQuickUpgradePlant()
     {
-		PlantData button = null;
+		PlantData best = null;
 		foreach (PlantData i in Main.plants.list)
 		{
-			if (button == null)
+			if (best == null)
 			{
-				button = i;
+				best = i;
 			}
-			else if (i.plant != null && (button.plant == null || i.plant.data.value > button.plant.data.value))
+			else if (i.plant != null && (best.plant == null || i.plant.data.value > best.plant.data.value))
 			{
-				button = i;
+				best = i;
 			}
 		}
-		GamePlay.plantGoodToPrice = button;
+		GamePlay.plantGoodToPrice = best;
 	}
 
 	int buyCount;

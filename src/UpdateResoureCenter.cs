@@ -14,8 +14,8 @@ public class UpdateResoureCenter : MonoBehaviour
     {
         if (Main.update_source_conf.oldFileSign != "")
         {
-            string old_list = Config.Ins.cachePath + "/" + Main.update_source_conf.oldFileSign;
-            if (Directory.Exists(old_list))
+            string oldDir = Config.Ins.cachePath + "/" + Main.update_source_conf.oldFileSign;
+            if (Directory.Exists(oldDir))
             {
                 Debug.Log("加载旧资源");
                 AssetBundle data = null;
@@ -26,15 +26,15 @@ public class UpdateResoureCenter : MonoBehaviour
                 }
                 else
                 {
-                    Directory.Delete(old_list, true);
+                    Directory.Delete(oldDir, true);
                 }
 
                 return data;
             }
             else
             {
-                string list = Config.Ins.cachePath + "/" + Main.update_source_conf.newFileSign;
-                if (Directory.Exists(list))
+                string newDir = Config.Ins.cachePath + "/" + Main.update_source_conf.newFileSign;
+                if (Directory.Exists(newDir))
                 {
                     Debug.Log("加载新资源");
                     AssetBundle data = null;
@@ -45,7 +45,7 @@ public class UpdateResoureCenter : MonoBehaviour
                     }
                     else
                     {
-                        Directory.Delete(list, true);
+                        Directory.Delete(newDir, true);
                     }
                     return data;
                 }
@@ -57,8 +57,8 @@ public class UpdateResoureCenter : MonoBehaviour
         }
         else if (Main.update_source_conf.newFileSign != "")
         {
-            string list = Config.Ins.cachePath + "/" + Main.update_source_conf.newFileSign;
-            if (Directory.Exists(list))
+            string newDir = Config.Ins.cachePath + "/" + Main.update_source_conf.newFileSign;
+            if (Directory.Exists(newDir))
             {
                 AssetBundle data = null;
                 string dataPath = Config.Ins.cachePath + "/" + Main.update_source_conf.newFileSign + "/AssetBundles/" + Config.Ins.Platform + "/ui/plantdata.unity3d";
@@ -68,7 +68,7 @@ public class UpdateResoureCenter : MonoBehaviour
                 }
                 else
                 {
-                    Directory.Delete(list, true);
+                    Directory.Delete(newDir, true);
                 }
                 return data;
             }
