@@ -18,7 +18,7 @@ public class ADMobGDT : MonoBehaviour
     {
         this.adID = _adID;
     }
-    public string onAdBackError(){
+    public string GetAdID(){
         return this.adID;
     }
 
