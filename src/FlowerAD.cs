@@ -155,7 +155,7 @@ public static class FlowerAD
             else if (info.ad_type == AD_VIDEO) //视频广告
             {
                 // The GDT SDK is initialised right before each video or full-screen ad, but not
-                // before splash or picture ads.
+                // before picture ads; ADControllerGDT initialises it for the splash ad.
                 ADControllerGDT.Instance.InidSDK();
                 PauseGame();
                 info.statADParam.ad_type = AD_VIDEO;
