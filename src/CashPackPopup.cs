@@ -23,7 +23,7 @@ public class CashPackPopup : MonoBehaviour {
         // The world point becomes a screen point, and the sprite is placed at it in its own local
         // space, reckoned from its origin even while an earlier flight is still running.
         cashPack.rectTransform.anchoredPosition = anchoredPosition;
-        Vector3 screenPos = Camera.main.WorldToScreenPoint(new Vector3(transform.position.x, transform.position.y, transform.position.z));
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
         Vector3 localPos = cashPack.transform.InverseTransformPoint(screenPos);
         cashPack.rectTransform.anchoredPosition = new Vector2(localPos.x, localPos.y);
 

@@ -152,8 +152,7 @@ public class CashWithDrawPopup : Popup
 
     public void SelectCashAccountType()
     {
-        ToggleGroup toggleGroup = accountTypeGroup.GetComponent<ToggleGroup>();
-        IEnumerable<Toggle> toggles = toggleGroup.ActiveToggles();
+        IEnumerable<Toggle> toggles = accountTypeGroup.ActiveToggles();
 
         foreach (Toggle toggle in toggles)
         {
@@ -185,8 +184,7 @@ public class CashWithDrawPopup : Popup
 
     public void SelectCashAmount()
     {
-        ToggleGroup toggleGroup = cashGroup.GetComponent<ToggleGroup>();
-        IEnumerable<Toggle> toggles = toggleGroup.ActiveToggles();
+        IEnumerable<Toggle> toggles = cashGroup.ActiveToggles();
 
         foreach (Toggle toggle in toggles)
         {

@@ -164,8 +164,7 @@ public class FreeBoostersActivator : BoostersActivator
              TimeSpan TimeLeft = Main.boosters[index].timer.GetTimeLeft();
              label.transform.parent.gameObject.SetActive(false);
              // Fraction of the active period already used: 30 s left of 120 gives 0.75.
-             var fill = 1 - (float)TimeLeft.Ticks / Main.boosters[index].timer.setTimeSpan.Ticks;
-             countDown.fillAmount = fill;
+             countDown.fillAmount = 1 - (float)TimeLeft.Ticks / Main.boosters[index].timer.setTimeSpan.Ticks;
           }
           else
           {

@@ -109,7 +109,7 @@ public class GoldEffectPopup : Popup
 
         if (Main.isCashHide)
         {
-            cashObject.gameObject.SetActive(false);
+            cashObject.SetActive(false);
         }
 
         if (Main.boosters[index].timer.isActive == true)

@@ -209,9 +209,9 @@ public class NoviceGuidePopup : Popup
         shopScrollrect.enabled = true;
     }
     IEnumerator beginProgressSix_2(){
-        cashIconSrcRect[1].transform.gameObject.SetActive(true);
-        cashIconSrcRect[2].transform.gameObject.SetActive(true);
-        cashIconSrcRect[3].transform.gameObject.SetActive(true);
+        cashIconSrcRect[1].gameObject.SetActive(true);
+        cashIconSrcRect[2].gameObject.SetActive(true);
+        cashIconSrcRect[3].gameObject.SetActive(true);
         lightUI[1].SetActive(true);
         lightUI[2].SetActive(true);
         lightUI[3].SetActive(true);

@@ -53,7 +53,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
     upButtonState[0].SetActive(false);
     upButtonState[1].SetActive(true);
     needUpSunshine.text = "需种植新花";
-    needUpSunshine.gameObject.transform.GetChild(0).gameObject.SetActive(false);//取消阳光
+    needUpSunshine.transform.GetChild(0).gameObject.SetActive(false);//取消阳光
    }
    else
    {
@@ -63,7 +63,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
     fill.fillAmount = (float)value;
     press.text = "下次升级进度" + System.Math.Round(value * 100,2) + "%";
     isCanUp = false;
-    needUpSunshine.gameObject.transform.GetChild(0).gameObject.SetActive(true);
+    needUpSunshine.transform.GetChild(0).gameObject.SetActive(true);
     // This prompt fires only from the delayed first refresh, not from the per-second one below.
     NoviceGuidePopup.Instance.clickToAddAunshineTip();
     // Only one polling loop may run, since this check is reached again every second by the
@@ -79,7 +79,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
    isCanUp = true;
    upButtonState[0].SetActive(false);
    upButtonState[1].SetActive(true);
-   needUpSunshine.gameObject.transform.GetChild(0).gameObject.SetActive(true);
+   needUpSunshine.transform.GetChild(0).gameObject.SetActive(true);
    needUpSunshine.text = quickButton.GetUplevePrice().ToCurrency();
   }
  }
@@ -106,7 +106,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
     upButtonState[0].SetActive(false);
     upButtonState[1].SetActive(true);
     needUpSunshine.text = "需种植新花";
-    needUpSunshine.gameObject.transform.GetChild(0).gameObject.SetActive(false);//取消阳光
+    needUpSunshine.transform.GetChild(0).gameObject.SetActive(false);//取消阳光
    }
    else
    {
@@ -114,7 +114,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
     fill.fillAmount = (float)value;
     press.text = "下次升级进度" + System.Math.Round(value * 100,2) + "%";
     isCanUp = false;
-    needUpSunshine.gameObject.transform.GetChild(0).gameObject.SetActive(true);
+    needUpSunshine.transform.GetChild(0).gameObject.SetActive(true);
     if (!IsInvoking("SetButtonValueState"))
     {
      InvokeRepeating("SetButtonValueState", 1f, 1f);
@@ -126,7 +126,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
    isCanUp = true;
    upButtonState[0].SetActive(false);
    upButtonState[1].SetActive(true);
-   needUpSunshine.gameObject.transform.GetChild(0).gameObject.SetActive(true);
+   needUpSunshine.transform.GetChild(0).gameObject.SetActive(true);
    needUpSunshine.text = quickButton.GetUplevePrice().ToCurrency();
   }
  }
@@ -153,7 +153,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
   {
    fill.fillAmount = (float)value;
    press.text = "下次升级进度" + System.Math.Round(value * 100,2) + "%";
-   needUpSunshine.gameObject.transform.GetChild(0).gameObject.SetActive(true);
+   needUpSunshine.transform.GetChild(0).gameObject.SetActive(true);
    
    // While sunshine is short, this event is logged every second.
    FlowerStatEvent.LogStatPageEvent("lack_sun", null);
@@ -217,7 +217,7 @@ public class QuickUpgradeGetSunshine : MonoBehaviour
     upButtonState[0].SetActive(false);
     upButtonState[1].SetActive(true);
     needUpSunshine.text = "需种植新花";
-    needUpSunshine.gameObject.transform.GetChild(0).gameObject.SetActive(false);
+    needUpSunshine.transform.GetChild(0).gameObject.SetActive(false);
     NoviceGuidePopup.Instance.clickShopTip();
    }
    else if (state == QuickUpgradeState.Success)

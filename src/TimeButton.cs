@@ -27,7 +27,7 @@ public class TimeButton : MonoBehaviour {
 	{
 		isReadClose = false;
 		closeButton.gameObject.SetActive(false);
-		timeButton.gameObject.SetActive(true);
+		timeButton.SetActive(true);
 		coolDownTime = CDTIME_MAX;
 		timeText.text = coolDownTime.ToString();
 		// Ticks once per second starting one second later, so with the max of 3 the close button
@@ -42,7 +42,7 @@ public class TimeButton : MonoBehaviour {
 		if (coolDownTime <= 0) {
 			CancelInvoke("onTimeOut");
 			closeButton.gameObject.SetActive(true);
-			timeButton.gameObject.SetActive(false);
+			timeButton.SetActive(false);
 			isReadClose = true;
 		}
 	}
