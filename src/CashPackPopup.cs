@@ -31,8 +31,8 @@ public class CashPackPopup : MonoBehaviour {
         cashPack.transform.DOKill();
         cashPack.gameObject.SetActive(true);
 
-        Vector3 threePos = cashIconDesRect.transform.TransformPoint(cashPack.transform.localPosition);
-        Vector3 newPos = cashPack.transform.InverseTransformPoint(threePos);
+        Vector3 worldPos = cashIconDesRect.transform.TransformPoint(cashPack.transform.localPosition);
+        Vector3 newPos = cashPack.transform.InverseTransformPoint(worldPos);
 
         cashPack.rectTransform.DOAnchorPos(newPos, 0.75f).SetEase(Ease.OutQuad).OnComplete(()=>{
             cashPack.gameObject.SetActive(false);

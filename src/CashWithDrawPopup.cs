@@ -114,26 +114,26 @@ public class CashWithDrawPopup : Popup
     /// (0.8-0.7=0.1) and lands in the second, returning 0.50. The final return covers float
     /// rounding at the top of the range.
     /// </summary>
-    private float Choose(float[] probe)
+    private float Choose(float[] weights)
     {
         float total = 0;
-        for (int i = 0; i < probe.Length; i++)
+        for (int i = 0; i < weights.Length; i++)
         {
-            total += probe[i];
+            total += weights[i];
         }
         float randomPoint = UnityEngine.Random.value * total;
-        for (int i = 0; i < probe.Length; i++)
+        for (int i = 0; i < weights.Length; i++)
         {
-            if (randomPoint < probe[i])
+            if (randomPoint < weights[i])
             {
                 return probMoneyNumber[i];
             }
             else
             {
-                randomPoint -= probe[i];
+                randomPoint -= weights[i];
             }
         }
-        return probMoneyNumber[probe.Length - 1];
+        return probMoneyNumber[weights.Length - 1];
     }
 
     private String ChooseName(int nameIndex)
@@ -349,8 +349,8 @@ public class CashWithDrawPopup : Popup
     {
         // The amount comes from the cached quota at selectIndex, so a selection beyond the quota
         // length throws here.
-        float score = cashQuota[selectIndex].money;
-        FlowerConnect.SendDrawCash(accountTypeIndex, score, onDrawCash);
+        float money = cashQuota[selectIndex].money;
+        FlowerConnect.SendDrawCash(accountTypeIndex, money, onDrawCash);
 
     }
 
